@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class HandBobbing : MonoBehaviour
+{
+    public float Amplitude;
+    public float Frequency;
+
+    Vector3 position;
+    float timer;
+    float timer2;
+
+    void Update()
+    {
+        if (Mathf.Abs(InputAxisWrapper.GetAxis("Horizontal")) > Mathf.Epsilon || Mathf.Abs(InputAxisWrapper.GetAxis("Vertical")) > Mathf.Epsilon)
+        {
+            timer2 = 0;
+            position = transform.localPosition;
+
+            timer += Time.deltaTime;
+
+            transform.localPosition = new Vector3(position.x, position.y + (Mathf.Sin(timer * Frequency) * Amplitude), position.z);
+        }
+        else
+        {
+            if (timer2 < 1)
+            {
+                timer2 += Time.deltaTime * (Frequency / 2);
+                transform.localPosition = Vector3.Lerp(transform.localPosition, Vector3.zero, timer2);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Item : MonoBehaviour {
+
+    public string SKU;
+
+    public void ChangeToThis() {
+        FindObjectOfType<ShopGoodsInfo>().LoadInfo(SKU);
+    }
+}

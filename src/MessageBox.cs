@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using I2.Loc;
+
+public class MessageBox : SingletonTemporary<MessageBox> {
+
+	public Text UI;
+	public GameObject Handler;
+
+	public class Message {
+		public string MessageText;
+		public float MessageTimer;
+		public Message (string text, float timer){
+			MessageText = text;
+			MessageTimer = timer;
+		}
+	}
+
+	List <Message> Messages = new List<Message>();
+
+	void Show(){
+		UI.text = LocalizeMessage (Messages [0].MessageText);
+		Handler.SetActive(true);
+		Invoke("Hide", Messages[0].MessageTimer);
+	}
+	void Hide(){
+		Handler.SetActive(false);
+		Messages.RemoveAt(0);
+	}
+
+	public void ShowMessage(string message, float timer){
+		float delta = 0;
+		for (int i = 0; i < Messages.Count; i++) delta += Messages[i].MessageTimer+0.1f;
+		Messages.Add(new Message(message, timer));
+		Invoke("Show", delta);
+	}
+
+	public void ShowMessage(string message){
+		  ShowMessage(message, 5f);
+	}
+
+	string LocalizeMessage (string message){
+		string result = string.Empty;
+		string[] array = message.Split(' ');
+		for (int z=0;z<array.Length;z++) {
+			result += " ";
+			string translate;
+			result +=  LocalizationManager.TryGetTermTranslation (array[z], out translate) ? translate : array[z];
+		}
+
+		return result+"!";
+	}
+
+}
