@@ -69,7 +69,7 @@ public class AI_Detector : StateMachineBehaviour
 
 	private void GetTargetPosition()
 	{
-		if (aiAgent.AIType == AI_Agent._AI_Type.Friendly_NPC)
+		if (aiAgent.AIType == AI_Agent._AI_Type.Enemy_AI)
 		{
 			GetTargetFromArray(ref RespawnManager.GetInstance().AITargets);
 		}
@@ -118,7 +118,7 @@ public class AI_Detector : StateMachineBehaviour
 				aiAgent.CurrentTarget = RespawnManager.GetInstance().AIEnemies[pass];
 			}
 
-			if (aiAgent.AIType == AI_Agent._AI_Type.Friendly_NPC && RespawnManager.GetInstance().AITargets.Count > pass)
+			if (aiAgent.AIType == AI_Agent._AI_Type.Enemy_AI && RespawnManager.GetInstance().AITargets.Count > pass)
 			{
 				aiAgent.CurrentTarget = RespawnManager.GetInstance().AITargets[pass];
 			}

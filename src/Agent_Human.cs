@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine.UI;
-using ArabicSupport;
 using Opencoding.CommandHandlerSystem;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Detectors;

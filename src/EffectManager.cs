@@ -136,7 +136,7 @@ public class EffectManager : Singleton<EffectManager>
 		EffectsInLevel.Clear();
 	}
 
-	public void InstantiateEffect(PhysicMaterial surface, Vector3 position, Vector3 normal, Transform parent)
+	public void InstantiateEffect(PhysicMaterial surface, Vector3 position, Vector3 normal, Transform parent = null)
 	{
 		for (var i = 0; i < Effects.Count; i++)
 			if (Effects[i].PMaterial != null && surface == Effects[i].PMaterial)

@@ -165,7 +165,7 @@ public class ShopGoodsInfo : MonoBehaviour {
         if (CurrentItem.Sights.Count == 0) return 0;
         foreach (Weapon.Sight a in CurrentItem.Sights) {
             Weapon.Sight sight = a;
-			if (sight.Type == Weapon.SightType.absent) {
+			if (sight.Type == Weapon.SightType.none) {
 				SightsName.Add("no scope");
 				SightsValues.Add(((int)sight.Type));
 				SightsSprites.Add(DefaultBlack);
