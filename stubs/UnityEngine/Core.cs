@@ -207,7 +207,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute
 	{
-		public RequireComponent(Type requiredComponent) { } public RequireComponent(Type a, Type b) { } public RequireComponent(Type a, Type b, Type c) { }
+		internal readonly Type[] types;
+		public RequireComponent(params Type[] types) { this.types = types; }
 	}
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }

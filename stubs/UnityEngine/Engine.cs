@@ -45,6 +45,11 @@ namespace UnityEngine
 				?? methods.FirstOrDefault(x => x.GetParameters().Length == 0) ?? methods[0];
 			var args = m.GetParameters().Length == 0 ? new object[0] : new[] { hasArg ? arg : null };
 			try { return m.Invoke(c, args); }
+			catch (ArgumentException)
+			{
+				Debug.LogError("Failed to call function " + method + " of class " + c.GetType().Name + ": wrong argument type " + arg.GetType().Name);
+				return null;
+			}
 			catch (TargetInvocationException e)
 			{
 				if (EngineHost.RethrowExceptions) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
@@ -228,7 +233,7 @@ namespace UnityEngine
 			var go = original as GameObject ?? (original as Component)?.gameObject;
 			if (go == null)
 			{
-				var copy = original.ShallowCopy();
+				var copy = original is Material mat ? new Material(mat) : original.ShallowCopy();
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -299,6 +304,26 @@ namespace UnityEngine
 			return IsEngineType(t) || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
+		static object New(Type t)
+		{
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+		}
+
+		// Unity's serializer never leaves a serialized string, array, list or serializable class null.
+		internal static void InitSerialized(object obj, int depth = 0)
+		{
+			if (depth > 5 || IsEngineType(obj.GetType())) return;
+			foreach (var f in SerializedFields(obj.GetType()))
+			{
+				if (f.GetValue(obj) != null || f.FieldType.IsValueType || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+				var t = f.FieldType;
+				object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t);
+				f.SetValue(obj, v);
+				if (!t.IsArray && t != typeof(string) && !(v is IList)) InitSerialized(v, depth + 1);
+			}
+		}
+
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			foreach (var f in SerializedFields(from.GetType()))
@@ -330,7 +355,7 @@ namespace UnityEngine
 				return dict;
 			}
 			if (type.IsValueType || !Serializable(type) || type.IsGenericType) return value;
-			var instance = Activator.CreateInstance(type, true);
+			var instance = New(type);
 			foreach (var f in SerializedFields(type)) f.SetValue(instance, CopyValue(f.GetValue(value), map, depth + 1));
 			return instance;
 		}

@@ -56,6 +56,11 @@ namespace UnityEngine
 			Resources.registered.Clear();
 			scenes.Clear();
 			AudioSettings.dspTime = 0;
+			SystemInfo.Reset();
+			QualitySettings.Reset();
+			Screen.width = 1280; Screen.height = 720;
+			LightmapSettings.lightProbes = null;
+			AI.NavMesh.triangulation = new AI.NavMeshTriangulation { vertices = new Vector3[0], indices = new int[0], areas = new int[0] };
 		}
 	}
 }

@@ -53,7 +53,10 @@ namespace UnityEngine
 				return transform;
 			}
 			if (typeof(UI.Graphic).IsAssignableFrom(type) || typeof(UI.Selectable).IsAssignableFrom(type)) Engine.MakeRect(this);
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var t in r.types) if (GetComponent(t) == null) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(c);
 			c.go = this;
 			components.Add(c);
 			if (inScene) Engine.Awaken(c);

@@ -66,12 +66,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component
+	public class Renderer : Component, ITicking
 	{
 		Material[] _shared = new Material[0];
-		bool instanced;
+		bool instanced, seen;
 		public bool enabled { get; set; } = true;
+		/// <summary>Whether a camera sees it (host-set); OnBecameVisible / OnBecameInvisible follow it.</summary>
 		public bool isVisible { get; set; } = true;
+		void ITicking.Tick(float dt)
+		{
+			if (seen == (enabled && isVisible)) return;
+			seen = !seen;
+			Engine.Send(gameObject, seen ? "OnBecameVisible" : "OnBecameInvisible", null);
+		}
 		public Material sharedMaterial { get { return _shared.FirstOrDefault(); } set { _shared = new[] { value }; instanced = false; } }
 		public Material[] sharedMaterials { get { return _shared.ToArray(); } set { _shared = value.ToArray(); instanced = false; } }
 		public Material material

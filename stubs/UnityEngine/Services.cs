@@ -68,7 +68,7 @@ namespace UnityEngine
 		static string dataPath;
 		public static string persistentDataPath
 		{
-			get { return dataPath ?? (dataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in")); }
+			get { Directory.CreateDirectory(dataPath ?? (dataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in"))); return dataPath; }
 			set { dataPath = value; PlayerPrefs.Unload(); }
 		}
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -234,7 +234,8 @@ namespace UnityEngine
 		}
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object
 		{
-			return registered.Values.OfType<T>().Concat(Engine.FindAll(typeof(T), true).Cast<T>()).Distinct().ToArray();
+			var assets = registered.Values.SelectMany(a => a is GameObject g ? g.Hierarchy(true).Cast<Object>().Concat(g.GetComponentsInChildren<Component>(true)) : new[] { a });
+			return assets.OfType<T>().Concat(Engine.FindAll(typeof(T), true).Cast<T>()).Distinct().ToArray();
 		}
 		public static void UnloadUnusedAssets() { }
 	}
@@ -259,6 +260,7 @@ namespace UnityEngine
 		public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
 		public static string deviceModel { get; set; } = "Stand-in device";
 		public static string deviceUniqueIdentifier { get; set; } = "stand-in-device";
+		internal static void Reset() { systemMemorySize = 2048; graphicsMemorySize = 512; processorCount = 4; graphicsMultiThreaded = true; }
 	}
 
 	public enum BlendWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
@@ -271,14 +273,15 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 		static int level;
 		public static string[] names { get; set; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		public static int particleRaycastBudget { get; set; }
+		public static int particleRaycastBudget { get; set; } = 256;
 		public static int masterTextureLimit { get; set; }
 		public static BlendWeights blendWeights { get; set; } = BlendWeights.FourBones;
-		public static AnisotropicFiltering anisotropicFiltering { get; set; }
+		public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
 		public static float shadowDistance { get; set; }
 		public static int antiAliasing { get; set; }
 		public static int vSyncCount { get; set; }
 		public static int pixelLightCount { get; set; }
+		internal static void Reset() { level = 0; particleRaycastBudget = 256; masterTextureLimit = 0; blendWeights = BlendWeights.FourBones; anisotropicFiltering = AnisotropicFiltering.Enable; }
 	}
 
 	public static class AudioSettings
