@@ -3,7 +3,7 @@
  * starts a death routine once, and DieEnemy burns the body out and returns the object to the pool.
  * Health changes are routed to CheckDie, so any hit that brings health to zero or below calls Die.
  * DieState blocks a second death while the routine runs and keeps Init from refilling health
- * during it.
+ * during it; a routine cut short by the pool is finished by OnDisable.
  */
 using UnityEngine;
 using System.Collections;
@@ -47,7 +47,7 @@ public class AI_Agent_Enemy : AI_Agent
         }
 
         gameObject.tag = "Enemy";
-        if (Singleton<RespawnManager>.GetInstance().AIEnemies != null)
+        if (Singleton<RespawnManager>.GetInstance().AIEnemies != null && !Singleton<RespawnManager>.GetInstance().AIEnemies.Contains(gameObject))
         {
             Singleton<RespawnManager>.GetInstance().AIEnemies.Add(gameObject);
         }
@@ -67,6 +67,21 @@ public class AI_Agent_Enemy : AI_Agent
 
         // CheckDie is the link that turns a change in health into a call to Die.
         OnHealthChanged += CheckDie;
+    }
+
+    // A pooled zombie is no longer a target, and a death cut short by PutAllBack is finished here.
+    void OnDisable()
+    {
+        if (Singleton<RespawnManager>.GetInstance() != null)
+            Singleton<RespawnManager>.GetInstance().AIEnemies.Remove(gameObject);
+        if (DieState)
+        {
+            DieState = false;
+            OnHealthChanged -= CheckDie;
+            SetColliders(true);
+            GetComponentInChildren<SkinnedMeshRenderer>(true).material.SetFloat("_Value", 0);
+            Health = BaseHealth + Singleton<StatisticsManager>.GetInstance().PlayerLevel * 10;
+        }
     }
 
     public void Arena()
@@ -127,7 +142,7 @@ public class AI_Agent_Enemy : AI_Agent
 
         PutBackToPool();
 
-        BaseHealth = 10;
+        BaseHealth = 100;
         Health = BaseHealth + Singleton<StatisticsManager>.GetInstance().PlayerLevel * 10;
         SetColliders(true);
         Animator.SetTrigger("Respawn");

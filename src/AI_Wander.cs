@@ -91,8 +91,6 @@ public class AI_Wander : StateMachineBehaviour
 
 			if (arrived)
 			{
-				if(aiAgent.Patrol) { iterator++; }
-
 				if (t < 1f)
 				{
 					animator.gameObject.transform.rotation = Quaternion.Slerp(BaseRotation, LookRotation, t);
@@ -103,6 +101,7 @@ public class AI_Wander : StateMachineBehaviour
 					t = 0f;
 					arrived = false;
 					alreadywander = false;
+					if(aiAgent.Patrol) { iterator++; }
 
 					animator.SetTrigger(Trigger);
 				}

@@ -63,7 +63,7 @@ public class Achievement_Unlocker : Singleton<Achievement_Unlocker>
 
 			if (result != null)
             {
-				AllAchievement.Add(new Achievement(id, result.InnerText, false));
+				AllAchievement.Add(new Achievement(id, result.InnerText, id == AchievementList.achievement_killer || id == AchievementList.achievement_assassin || id == AchievementList.achievement_ironhanded));
             }
 			else
             {

@@ -86,7 +86,7 @@ public class Agent_Human : AI_Agent {
 	}
 
 	IEnumerator OverHeal () {
-		for (int i = 0; i <= 20; i++) {
+		for (int i = 0; i < 20 && _PlayerHealth > BaseHealth; i++) {
 			_PlayerHealth--;
 			PlayerDataManager.Health = _PlayerHealth;
 			if (onPlayerHealthChanged != null)
@@ -511,7 +511,7 @@ public class Agent_Human : AI_Agent {
 	}
 
 	public void StartFire () {
-		if (CurrentWeapon != null && !CurrentWeapon.isFiring) {
+		if (FireEnabled && CurrentWeapon != null && !CurrentWeapon.isFiring) {
 			CurrentWeapon.StartFire ();
 		}
 	}

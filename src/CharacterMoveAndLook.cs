@@ -177,7 +177,7 @@ public class CharacterMoveAndLook : MonoBehaviour
 
             for (int i = 0; i < Values.Count; i++)
             {
-                returnvalue += Values[i] * i;
+                returnvalue += Values[i] * (i + 1);
                 rithmetic += i + 1;
             }
 

@@ -35,6 +35,7 @@ public class Grenade : MonoBehaviour
     {
        if(ExplosionType == _ExplosionType.OnCollide)
         {
+            Origin = transform.position;
             ExplodeGrenade();
             gameObject.SetActive(false);
         }

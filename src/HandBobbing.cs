@@ -14,7 +14,6 @@ public class HandBobbing : MonoBehaviour
         if (Mathf.Abs(InputAxisWrapper.GetAxis("Horizontal")) > Mathf.Epsilon || Mathf.Abs(InputAxisWrapper.GetAxis("Vertical")) > Mathf.Epsilon)
         {
             timer2 = 0;
-            position = transform.localPosition;
 
             timer += Time.deltaTime;
 

@@ -94,6 +94,7 @@ public class InteractionManager : SingletonTemporary<InteractionManager> {
 	void CheckTargets(){
 		float currentDistance = 9000;
 		int if_Exist = -1;
+		var previous = CurrentTarget;
 		for (int i = 0; i < Targets.Count; i++) {
 				float distance = Vector3.SqrMagnitude(Camera.main.transform.position - Targets [i].receiver.gameObject.transform.position);
 				if (	distance < currentDistance
@@ -104,7 +105,7 @@ public class InteractionManager : SingletonTemporary<InteractionManager> {
 				}
 		}
 		if (if_Exist >= 0) {
-			if ((CurrentTarget != Targets[if_Exist].receiver) && wait) Drop();
+			if ((previous != Targets[if_Exist].receiver) && wait) Drop();
 			button.gameObject.SetActive (true);
 			TimeToFill = Targets [if_Exist].timer;
 			Description.text = Targets [if_Exist].description;

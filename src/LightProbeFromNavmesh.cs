@@ -451,20 +451,8 @@ public class LightProbeFromNavmesh : MonoBehaviour
                     {
                         var edgeV1 = Vertices[(int)Edges[e].x];
                         var edgeV2 = Vertices[(int)Edges[e].y];
-                        var temp_minX = Mathf.Min(edgeV1.x, edgeV2.x);
-                        var temp_maxX = Mathf.Max(edgeV1.x, edgeV2.x);
-                        var temp_minY = Mathf.Min(edgeV1.y, edgeV2.y);
-                        var temp_maxY = Mathf.Max(edgeV1.y, edgeV2.y);
-                        var temp_minZ = Mathf.Min(edgeV1.z, edgeV2.z);
-                        var temp_maxZ = Mathf.Max(edgeV1.z, edgeV2.z);
-
-                        // Each coordinate is stepped on its own, from its minimum toward its
-                        // maximum, in cutDistance equal parts.
-                        var lv_x = temp_minX + ((temp_maxX - temp_minX) / cutDistance) * q;
-                        var lv_y = temp_minY + ((temp_maxY - temp_minY) / cutDistance) * q;
-                        var lv_z = temp_minZ + ((temp_maxZ - temp_minZ) / cutDistance) * q;
-
-                        var ProbeVector = new Vector3(lv_x, lv_y, lv_z);
+                        // Steps from the first vertex toward the second, in cutDistance equal parts.
+                        var ProbeVector = Vector3.Lerp(edgeV1, edgeV2, (float)q / cutDistance);
 
                         var ProbeVectorFloor = ProbeVector - transform.position + FloorVector;
                         var ProbeVectorCelling = ProbeVector - transform.position + CellingVector;

@@ -22,7 +22,7 @@ public class LoadLevels : MonoBehaviour {
     void Awake(){
 
 
-        if(Levels_Manager.GetInstance().Levels.Count > 1)
+        if(Levels_Manager.GetInstance().Levels.Count > 0)
         { 
         for (int i = 0; i < Levels_Manager.GetInstance().Levels.Count; i++)
         {

@@ -18,6 +18,7 @@ public class MessageBox : SingletonTemporary<MessageBox> {
 	}
 
 	List <Message> Messages = new List<Message>();
+	float freeAt;
 
 	void Show(){
 		UI.text = LocalizeMessage (Messages [0].MessageText);
@@ -30,10 +31,10 @@ public class MessageBox : SingletonTemporary<MessageBox> {
 	}
 
 	public void ShowMessage(string message, float timer){
-		float delta = 0;
-		for (int i = 0; i < Messages.Count; i++) delta += Messages[i].MessageTimer+0.1f;
+		float start = Mathf.Max(Time.time, freeAt);
+		freeAt = start + timer + 0.1f;
 		Messages.Add(new Message(message, timer));
-		Invoke("Show", delta);
+		Invoke("Show", start - Time.time);
 	}
 
 	public void ShowMessage(string message){

@@ -7,7 +7,7 @@ public static class PlayerDataManager   // PlayerPrefs wrapper class
 
     public static int Health
     {
-        get { return 1000; }
+        get { return GetInt("Health", 100); }
         set { SetPrefs("Health", value); if (UpdateUI != null) UpdateUI(); } }
 
     public static int Medkit

@@ -220,7 +220,7 @@ public class RespawnManager : Singleton<RespawnManager>
             {
                 Init();
             }
-            index = Random.Range(0,SpawnPoints.Length-1);
+            index = Random.Range(0,SpawnPoints.Length);
             return true;
         }
     }
@@ -246,33 +246,33 @@ public class RespawnManager : Singleton<RespawnManager>
         SpawnPont PointData =  SpawnPoints [index].GetComponent<SpawnPont>();
         List<GameObject> tempPool = EnemiesPool.FindAll (delegate (GameObject query) 
         {
-            if(PointData.SpawnCivillian)
+            if(PointData.SpawnCivillian && query.gameObject.name.Contains("Civillian"))
             {
-                return query.gameObject.name.Contains("Civillian");
+                return true;
             }
-            if(PointData.SpawnDoctor)
+            if(PointData.SpawnDoctor && query.gameObject.name.Contains("Doctor"))
             {
-                return query.gameObject.name.Contains("Doctor");
+                return true;
             }
-            if(PointData.SpawnHomeless)
+            if(PointData.SpawnHomeless && query.gameObject.name.Contains("Homeless"))
             {
-                return query.gameObject.name.Contains("Homeless");
+                return true;
             }
-            if(PointData.SpawnMilitary)
+            if(PointData.SpawnMilitary && query.gameObject.name.Contains("Military"))
             {
-                return query.gameObject.name.Contains("Military");
+                return true;
             }
-            if(PointData.SpawnOffice)
+            if(PointData.SpawnOffice && query.gameObject.name.Contains("Office"))
             {
-                return query.gameObject.name.Contains("Office");
+                return true;
             }
-            if(PointData.SpawnPolice)
+            if(PointData.SpawnPolice && query.gameObject.name.Contains("Police"))
             {
-                return query.gameObject.name.Contains("Police");
+                return true;
             }
-            if(PointData.SpawnWorker)
+            if(PointData.SpawnWorker && query.gameObject.name.Contains("Worker"))
             {
-                return query.gameObject.name.Contains("Worker");
+                return true;
             }
             return false;
         });
@@ -295,33 +295,33 @@ public class RespawnManager : Singleton<RespawnManager>
 
         List<GameObject> tempPool = EnemiesPool.FindAll (delegate (GameObject query) 
         {
-            if(PointData.SpawnCivillian)
+            if(PointData.SpawnCivillian && query.gameObject.name.Contains("Civillian"))
             {
-                return query.gameObject.name.Contains("Civillian");
+                return true;
             }
-            if(PointData.SpawnDoctor)
+            if(PointData.SpawnDoctor && query.gameObject.name.Contains("Doctor"))
             {
-                return query.gameObject.name.Contains("Doctor");
+                return true;
             }
-            if(PointData.SpawnHomeless)
+            if(PointData.SpawnHomeless && query.gameObject.name.Contains("Homeless"))
             {
-                return query.gameObject.name.Contains("Homeless");
+                return true;
             }
-            if(PointData.SpawnMilitary)
+            if(PointData.SpawnMilitary && query.gameObject.name.Contains("Military"))
             {
-                return query.gameObject.name.Contains("Military");
+                return true;
             }
-            if(PointData.SpawnOffice)
+            if(PointData.SpawnOffice && query.gameObject.name.Contains("Office"))
             {
-                return query.gameObject.name.Contains("Office");
+                return true;
             }
-            if(PointData.SpawnPolice)
+            if(PointData.SpawnPolice && query.gameObject.name.Contains("Police"))
             {
-                return query.gameObject.name.Contains("Police");
+                return true;
             }
-            if(PointData.SpawnWorker)
+            if(PointData.SpawnWorker && query.gameObject.name.Contains("Worker"))
             {
-                return query.gameObject.name.Contains("Worker");
+                return true;
             }
             return false;
         });
@@ -506,7 +506,7 @@ public class RespawnManager : Singleton<RespawnManager>
     
     bool Raycast (Vector3 source, Vector3 target, out RaycastHit hit)
     {
-        if (Physics.Raycast (source, target - source, out hit, Vector3.SqrMagnitude (source - target))) 
+        if (Physics.Raycast (source, target - source, out hit, Vector3.Distance (source, target))) 
         {
             return hit.collider != null;
         } 

@@ -96,7 +96,7 @@ public class Statistic_Loader : MonoBehaviour {
 
         Headshots.text = GetPercentage(StatisticsManager.GetInstance().HeadShots, StatisticsManager.GetInstance().Shots);
         Armshots.text = GetPercentage(StatisticsManager.GetInstance().ArmShots, StatisticsManager.GetInstance().Shots);
-        Legshots.text = GetPercentage(StatisticsManager.GetInstance().LegShots/8, StatisticsManager.GetInstance().Shots);
+        Legshots.text = GetPercentage(StatisticsManager.GetInstance().LegShots, StatisticsManager.GetInstance().Shots);
 
         XP.text = StatisticsManager.GetInstance().GetXPGained().ToString();
 	}

@@ -41,6 +41,7 @@ public class UIData : MonoBehaviour {
 		Mixer = allAudioMixerGroups.Find (query => query.name == "Master").audioMixer;
 
 		LoadUI ();
+		UpdateUI ();
 		UpdateLevel ();
 		UpdateXP ();
 		Singleton<StatisticsManager>.GetInstance ().OnXPChanged += UpdateXP;

@@ -99,12 +99,12 @@ public class WeaponBrust : Weapon {
 	public void ReloadOneBullet()
 	{
         // Each loop event stops with ReloadFinish once the clip is full or the reserve empty;
-        // otherwise it loads one shell, checks again and replays ReloadLoop. Ammo -1 never reduces
-        // the reserve, so only a full clip ends it.
+        // otherwise it loads one shell, checks again and replays ReloadLoop. Ammo -1 or no
+        // collectable ammo never reduces the reserve, so only a full clip ends it.
         if (ReloadOneCheck())
             return;
 
-        if (Ammo == -1)
+        if (Ammo == -1 || CollectableClipID == AmmoType.None)
         {
             LoadAmmoIntoClip(1, 0);
             if (ReloadOneCheck())
@@ -124,7 +124,10 @@ public class WeaponBrust : Weapon {
 
     public void ReloadWholeClip()
     {
-        if (this.Ammo >= this.ClipSize)
+        if (this.CollectableClipID == AmmoType.None)
+        {
+            LoadAmmoIntoClip(this.ClipSize, 0);
+        }else if (this.Ammo >= this.ClipSize)
         {
             LoadAmmoIntoClip(this.ClipSize, this.ClipSize);
         }else if (this.Ammo < this.ClipSize)
@@ -140,7 +143,7 @@ public class WeaponBrust : Weapon {
             ReloadFinish();
             return true;
         }
-        else if (Ammo == 0)
+        else if (Ammo == 0 && CollectableClipID != AmmoType.None)
         {
             ReloadFinish();
             return true;

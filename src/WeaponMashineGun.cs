@@ -41,7 +41,7 @@ public class WeaponMashineGun : Weapon{
 		// A partly filled clip takes only the missing rounds: with ClipSize 30, Clip 10 and Ammo
 		// 100, a call with (30,30) adds 20 and leaves Ammo at 80.
 		if (Clip>0) {
-			count = ClipSize - Clip;
+			count = Mathf.Min(count, ClipSize - Clip);
 			AmmoDecrement = Mathf.Min(count, AmmoDecrement);
 		}
 		Clip += count;

@@ -39,7 +39,7 @@ public class WeaponPistol : Weapon{
 	
 	protected override void LoadAmmoIntoClip(int count, int AmmoDecrement){
 		if (Clip>0) {
-			count = ClipSize - Clip;
+			count = Mathf.Min(count, ClipSize - Clip);
 			AmmoDecrement = Mathf.Min(count, AmmoDecrement);
 		}
 		Clip += count;

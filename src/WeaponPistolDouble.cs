@@ -45,7 +45,7 @@ public class WeaponPistolDouble : Weapon{
 	
 	protected override void LoadAmmoIntoClip(int count, int AmmoDecrement){
 		if (Clip>0) {
-			count = ClipSize - Clip;
+			count = Mathf.Min(count, ClipSize - Clip);
 			AmmoDecrement = Mathf.Min(count, AmmoDecrement);
 		}
 		Clip += count;

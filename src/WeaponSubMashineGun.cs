@@ -47,7 +47,7 @@ public class WeaponSubMashineGun : Weapon{
 	
 	protected override void LoadAmmoIntoClip(int count, int AmmoDecrement){
 		if (Clip>0) {
-			count = ClipSize - Clip;
+			count = Mathf.Min(count, ClipSize - Clip);
 			AmmoDecrement = Mathf.Min(count, AmmoDecrement);
 		}
 		Clip += count;

@@ -47,7 +47,7 @@ public abstract class World : IDisposable
     {
         Boot();
         Levels_Manager.GetInstance().LoadLevel(id);
-        for (int i = 0; i < 100 && !(LoadGameplayComponent.GetInstance() is var l && l != null && l.isLoaded); i++) Frames(Program.Frame);
+        for (int i = 0; i < 100 && !(Find<LoadGameplayComponent>() is var l && l != null && l.isLoaded); i++) Frames(Program.Frame);
         Frames(0.1f);
     }
 

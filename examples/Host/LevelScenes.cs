@@ -61,7 +61,8 @@ public static partial class Scenes
         Ui.Go("UI", Ui.Go("Button2", door.transform).transform).AddComponent<MeshRenderer>();
 
         var barricade = Ui.Go("Barricade", null, new Vector3(10, 0, 0));
-        Trigger(barricade, new Vector3(4, 3, 2)).tag = "Untagged";
+        Trigger(barricade, new Vector3(4, 3, 2)).tag = "Barricade";
+        barricade.layer = 0; // a zombie attacks only what its ray hits: a tagged collider, not on the ignore-raycast layer
         barricade.AddComponent<AI_Agent_Barricade>();
         var b = barricade.AddComponent<InteractionTarget_Barricade>();
         b.Full = Ui.Go("Full", barricade.transform);
@@ -132,8 +133,9 @@ public static partial class Scenes
         bobbing.Frequency = 2;
         var audio = camera.AddComponent<AudioPlayer>();
         audio.MixerLayer = "Effects";
-        audio.Clips = new List<AudioClip> { Ui.Clip("Ammo_pickup"), Ui.Clip("Medkit_pickup"), Ui.Clip("Bell"), Ui.Clip("Dialogue") };
+        audio.Clips = new List<AudioClip> { Ui.Clip("Ammo_pickup"), Ui.Clip("Medkit_pickup"), Ui.Clip("Medkit_use"), Ui.Clip("Bell"), Ui.Clip("Dialogue") };
         Ui.Add<Navigator>("Navigator", camera.transform).Arrow = Ui.Go("Arrow", GameObject.Find("Navigator").transform);
+        camera.GetComponentInChildren<Navigator>().speed = 5;
 
         var hud = Ui.Go("HUD").transform;
         var ingame = Ui.Go("InGameUI", hud).transform;
@@ -239,6 +241,8 @@ public static partial class Scenes
         dialogue.ActorList.Add(new Dialogue.Actor { ActorName = "Dr Higgs", ActorID = global::Dialogue.Actors.DrHiggs, ActorSprite = Ui.Sprite("DrHiggs") });
         Ui.Button("OK", dialogue.DualogueObject.transform, dialogue, "OK");
         Loader();
+        // the rig stands aside from the level's loader, whose ray down must reach the ground, not the player
+        player.transform.position = new Vector3(0, 0, -100);
     }
 
     static GameObject Panel(string name, Transform hud)

@@ -51,10 +51,10 @@ public static partial class Scenes
         Ui.Button("Arenas", main, levels, "ShowArenas");
         Ui.Button("Exit", main, Ui.Add<Exit>("ExitHandler", main), "ApplicationExit");
 
-        var login = Ui.Add<LoginManager>("Login", main);
         var side = Ui.Add<UpdatePanelSize>("SidePanel", ui);
         side.gameObject.AddComponent<RectTransform>();
         side.size = new Vector2(100, 300);
+        var login = Ui.Add<LoginManager>("Login", main);
         var info = Ui.Go("GPGInfo", ui, false).transform;
         var inner = Ui.Go("GPGInfo", info, false).transform;
         var board = Ui.Add<Leaderboard_Manager>("Table", inner);

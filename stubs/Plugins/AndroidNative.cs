@@ -1,8 +1,8 @@
 // Stand-in for the Android Native plugin (Google Play sign-in, leaderboards and achievements,
 // in-app billing, AdMob interstitials, Google Analytics, native pop-ups and mail). There is no
 // device or Google service here: sign-in gives one local player, leaderboards keep the scores
-// submitted in this run, the store sets up and lists its products but never sells anything, an
-// interstitial loads at once and shows nothing, analytics and pop-ups are logged, a dialog waits
+// submitted in this run (and other players' scores a host adds), the store sets up and lists its
+// products but never sells anything, an interstitial loads at once and shows nothing, analytics and pop-ups are logged, a dialog waits
 // for the host's answer, and mail is logged and kept. Service answers arrive on the next frame,
 // as callbacks from the device would, so callers may subscribe right after their request.
 using System;
@@ -203,7 +203,7 @@ public class GPScore
 }
 
 // Every score here was submitted in this run, so it lies within today, this week and all time
-// alike, and the only player is the local one, so friends and global hold the same scores: the
+// alike, and every player counts as a friend, so friends and global hold the same scores: the
 // time span and collection asked for select the same entries.
 public class GPLeaderBoard
 {
@@ -288,7 +288,17 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
 	public GooglePlayer GetPlayerById(string playerId)
 	{
-		return playerId == GooglePlayConnection.LocalPlayer.playerId ? GooglePlayConnection.LocalPlayer : null;
+		GooglePlayer other;
+		return playerId == GooglePlayConnection.LocalPlayer.playerId ? GooglePlayConnection.LocalPlayer : others.TryGetValue(playerId, out other) ? other : null;
+	}
+
+	// Other players on the service: a host may add their scores to a board.
+	private readonly Dictionary<string, GooglePlayer> others = new Dictionary<string, GooglePlayer>();
+
+	public void AddOtherPlayerScore(string leaderboardId, string playerId, string name, long score)
+	{
+		others[playerId] = new GooglePlayer(playerId, name);
+		GetLeaderBoard(leaderboardId).Submit(playerId, score);
 	}
 
 	public GPLeaderBoard GetLeaderBoard(string leaderboardId)

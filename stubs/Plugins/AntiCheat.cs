@@ -229,9 +229,16 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			string checkKey = key + CheckSuffix;
 			if (PlayerPrefs.HasKey(checkKey) && PlayerPrefs.GetString(checkKey) == Check(key, type, value))
 				return;
-			if (onAlterationDetected != null)
-				onAlterationDetected();
+			// the toolkit reports an alteration once: a read made while handling it raises nothing
+			if (onAlterationDetected != null && !reporting)
+			{
+				reporting = true;
+				try { onAlterationDetected(); }
+				finally { reporting = false; }
+			}
 		}
+
+		private static bool reporting;
 
 		// 64-bit FNV-1a over salt, type, key and value (stable across runs, unlike GetHashCode).
 		private static string Check(string key, string type, string value)

@@ -1,6 +1,9 @@
 // Stand-in for I2 Localization (I2.Loc): a Localize component that shows a term's translation on
-// its Text, and the LocalizationManager that looks terms up. This project has no language source,
-// so no term has a translation: lookups answer false and Localize shows the term itself.
+// its Text, the LocalizationManager that looks terms up, and the LanguageSource that holds them.
+// This project ships no language source: unless the host registers one at the resource path
+// "I2Languages" (where I2 loads its global source from), lookups answer false and Localize shows
+// the term itself.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,7 +37,35 @@ namespace I2.Loc
 		public static bool TryGetTermTranslation(string term, out string translation)
 		{
 			translation = null;
-			return false;
+			GameObject global = Resources.Load<GameObject>("I2Languages");
+			LanguageSource source = global == null ? null : global.GetComponent<LanguageSource>();
+			if (source == null)
+				return false;
+			TermData data = source.mTerms.Find(t => t.Term == term);
+			int index = source.mLanguages.FindIndex(l => l.Code == currentLanguageCode);
+			if (data == null || index < 0 || index >= data.Languages.Length || string.IsNullOrEmpty(data.Languages[index]))
+				return false;
+			translation = data.Languages[index];
+			return true;
 		}
+	}
+
+	// A language source: its languages and its terms, each with one translation per language.
+	public class LanguageSource : MonoBehaviour
+	{
+		public List<LanguageData> mLanguages = new List<LanguageData>();
+		public List<TermData> mTerms = new List<TermData>();
+	}
+
+	public class LanguageData
+	{
+		public string Name;
+		public string Code;
+	}
+
+	public class TermData
+	{
+		public string Term;
+		public string[] Languages = new string[0];
 	}
 }

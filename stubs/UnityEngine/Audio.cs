@@ -26,6 +26,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		double startedAt = -1, pausedAt = -1;
+		bool started; // startedAt is below 0 when a source starts part-way into its clip
 		float offset;
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
@@ -44,18 +45,18 @@ namespace UnityEngine
 		double Now { get { return pausedAt >= 0 ? pausedAt : AudioSettings.dspTime; } }
 		public float time
 		{
-			get { if (startedAt < 0 || clip == null || Now < startedAt) return 0; var t = (float)((Now - startedAt) * pitch); return loop && clip.length > 0 ? t % clip.length : System.Math.Min(t, clip.length); }
-			set { if (startedAt >= 0) startedAt = Now - value / pitch; else offset = value; }
+			get { if (!started || clip == null || Now < startedAt) return 0; var t = (float)((Now - startedAt) * pitch); return loop && clip.length > 0 ? t % clip.length : System.Math.Min(t, clip.length); }
+			set { if (started) startedAt = Now - value / pitch; else offset = value; }
 		}
-		public bool isPlaying { get { return startedAt >= 0 && pausedAt < 0 && clip != null && (loop || (AudioSettings.dspTime - startedAt) * pitch < clip.length); } }
+		public bool isPlaying { get { return started && pausedAt < 0 && clip != null && (loop || (AudioSettings.dspTime - startedAt) * pitch < clip.length); } }
 		public void Play() { PlayScheduled(AudioSettings.dspTime); }
 		public void Play(ulong delay) { Play(); }
 		public void PlayDelayed(float delay) { PlayScheduled(AudioSettings.dspTime + delay); }
-		public void PlayScheduled(double time) { startedAt = time - offset / pitch; offset = 0; pausedAt = -1; }
+		public void PlayScheduled(double time) { startedAt = time - offset / pitch; started = true; offset = 0; pausedAt = -1; }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public void Stop() { startedAt = -1; pausedAt = -1; }
-		public void Pause() { if (startedAt >= 0 && pausedAt < 0) pausedAt = AudioSettings.dspTime; }
+		public void Stop() { started = false; pausedAt = -1; }
+		public void Pause() { if (started && pausedAt < 0) pausedAt = AudioSettings.dspTime; }
 		public void UnPause() { if (pausedAt >= 0) { startedAt += AudioSettings.dspTime - pausedAt; pausedAt = -1; } }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
