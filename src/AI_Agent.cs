@@ -176,6 +176,8 @@ public abstract class AI_Agent : MonoBehaviour
         // the target must be closer than 3.3 units, or 10.89 squared.
         if (CurrentTarget != null && Vector3.SqrMagnitude(transform.position - CurrentTarget.transform.position) < AttackRange * AttackRange * AttackRangeTolerance * AttackRangeTolerance)
         {
+            if (CurrentTarget.GetComponent<Agent_Human>() != null)
+                Singleton<StatisticsManager>.GetInstance().Bites++;
             CurrentTarget.transform.SendMessage("TakeDamage", DamageValue, SendMessageOptions.DontRequireReceiver);
         }
     }

@@ -194,12 +194,14 @@ public class ZombieTests : World
         Assert.True(a.IsTriggerSet("Attack"));
         z.Damage(7);
         Assert.Equal(93, player.Health);
+        Assert.Equal(1, StatisticsManager.GetInstance().Bites); // a bite counts against the no-bites achievement
         var at = Run<AI_Attack>(a);
         Up(at, a);
         Assert.False(a.IsTriggerSet("Run"));
         z.transform.position = new Vector3(-2, 0, 1);
         z.Damage(7);
         Assert.Equal(93, player.Health);
+        Assert.Equal(1, StatisticsManager.GetInstance().Bites); // a bite counts against the no-bites achievement
         Up(at, a);
         Assert.True(a.IsTriggerSet("Run"));
         // target lost: idle, or in arena mode back on the player
