@@ -257,8 +257,8 @@ public class InteractionTests : World
         Assert.Equal(90f, door.transform.Find("Door").localEulerAngles.y, 1);
         var zombies = Object.FindObjectsOfType<AI_Agent_Enemy>();
         Assert.Equal(2, zombies.Length);
-        Assert.True(zombies.Single(z => z.name == "Male_Police(Clone)").Health <= 0);
-        Assert.True(zombies.Single(z => z.name != "Male_Police(Clone)").Health > 0);
+        Assert.Equal("Male_Police(Clone)", zombies.Single(z => z.Health <= 0).name); // the random one may be a police zombie too
+        Assert.Single(zombies, z => z.Health > 0);
         Assert.False(Find<InteractionTarget_SendMessage>().Interactable);
         var sign = Named("TriggerSign");
         Assert.False(sign.GetComponentInChildren<MeshRenderer>().enabled);
