@@ -16,7 +16,6 @@ public class GameplayTests : World
 
     static Transform Player { get { return GameObject.FindGameObjectWithTag("Player").transform; } }
     static Agent_Human Human { get { return Find<Agent_Human>(); } }
-    static string Text(string name) { return Named(name).GetComponent<Text>().text; }
 
     /// <summary>Starts a kill (0) or time (1) level and walks through the briefing onto the start point.</summary>
     static void Play(int level)

@@ -11,7 +11,6 @@ public class InteractionTests : World
 {
     static Transform Player { get { return GameObject.FindGameObjectWithTag("Player").transform; } }
     static InteractionManager Manager { get { return Find<InteractionManager>(); } }
-    static string Text(string name) { return Named(name).GetComponent<Text>().text; }
 
     static void MoveTo(float x, float z) { Player.position = new Vector3(x, 0.6f, z); Frames(0.1f); }
 

@@ -10,13 +10,9 @@ public class MenuTests : World
 {
     static Level Entry(string name) { return Resources.FindObjectsOfTypeAll<Level>().First(l => l.Name == name); }
     static string Shown() { return string.Join(",", Object.FindObjectsOfType<Level>().Select(l => l.Name).OrderBy(n => n)); }
-    static string Text(string name) { return Named(name).GetComponent<Text>().text; }
-    // StartLevel's wait calls LoadGameplayComponent.GetInstance() in the menu, which makes a second loader there.
     static void Play(int id)
     {
-        Boot();
-        Levels_Manager.GetInstance().LoadLevel(id);
-        Frames(1);
+        StartLevel(id);
         if (Named("Briefing") != null) Input("tap BriefingOK");
     }
     static float Mixer(string p) { float v; Resources.FindObjectsOfTypeAll<AudioMixerGroup>().First(g => g.name == "Master").audioMixer.GetFloat(p, out v); return v; }

@@ -32,7 +32,6 @@ public class ShopTests : World
     // A cell tapped as the host taps a button, then the sliders' second to reach their values.
     static void Pick(string sku) { Good(sku).button.onClick.Invoke(); Frames(1.1f); }
 
-    static string T(string name) { return Named(name).GetComponent<Text>().text; }
     static bool Shown(string name) { return Named(name) != null; }
     static ShopGoodsInfo Info { get { return Find<ShopGoodsInfo>(); } }
     static GameObject Loader { get { return Named("Loader").transform.GetChild(0).gameObject; } }
@@ -75,8 +74,8 @@ public class ShopTests : World
             Assert.False(g.equip.activeSelf);
             Assert.Equal(g.SKU != "defaultHeavyWeapon", g.button.interactable);
         }
-        Assert.Equal("Rifle", T("Title"));
-        Assert.Equal("Armed", T("EquipText"));
+        Assert.Equal("Rifle", Text("Title"));
+        Assert.Equal("Armed", Text("EquipText"));
 
         Assert.Equal("tapped", Input("tap Back"));
         Assert.False(Shown("ShopPanel"));
@@ -96,14 +95,14 @@ public class ShopTests : World
         Assert.Equal(150f, Named("DistanceSlider").GetComponent<Slider>().value, 2);
         Assert.Equal(600f, Named("FireRateSlider").GetComponent<Slider>().value, 2);
 
-        Assert.Equal("AK-47", T("Title"));
-        Assert.Equal("AssaultRifle", T("Class"));
-        Assert.Equal("Heavy", T("Slot"));
-        Assert.Equal("7.62", T("Caliber"));
-        Assert.Equal("150m", T("Distance"));
-        Assert.Equal("30/120", T("Ammunition"));
-        Assert.Equal("4.1", T("Weight")); // 4 with the iron sight's 0.1
-        Assert.Equal("0.00 USD", T("Price"));
+        Assert.Equal("AK-47", Text("Title"));
+        Assert.Equal("AssaultRifle", Text("Class"));
+        Assert.Equal("Heavy", Text("Slot"));
+        Assert.Equal("7.62", Text("Caliber"));
+        Assert.Equal("150m", Text("Distance"));
+        Assert.Equal("30/120", Text("Ammunition"));
+        Assert.Equal("4.1", Text("Weight")); // 4 with the iron sight's 0.1
+        Assert.Equal("0.00 USD", Text("Price"));
         Assert.True(Info.BuyButton.activeSelf);
         Assert.False(Info.EquipButton.activeSelf);
         Assert.False(Shown("AlreadyHave"));
@@ -123,30 +122,30 @@ public class ShopTests : World
         }
 
         Input("tap Prev");
-        Assert.Equal("ACOG", T("Title")); // from the first good round to the last
+        Assert.Equal("ACOG", Text("Title")); // from the first good round to the last
         Assert.False(Shown("ClassSlot"));
         Assert.False(Shown("CaliberRow"));
         Assert.False(Info.EquipButton.activeSelf);
         Assert.False(Shown("Sights"));
         Input("tap Next");
-        Assert.Equal("AK-47", T("Title"));
+        Assert.Equal("AK-47", Text("Title"));
 
         Input("tap BuySight");
-        Assert.Equal("ACOG", T("Title"));
+        Assert.Equal("ACOG", Text("Title"));
         Assert.True(Good("scope_acog").Root3D.activeSelf);
         foreach (var go in new[] { "Silencer:Silencer", "Laser:Laser pointer", "Launcher:Grenade launcher" })
         {
             Pick("weapon_ar_ak47");
             Input("tap Buy" + go.Split(':')[0]);
-            Assert.Equal(go.Split(':')[1], T("Title"));
+            Assert.Equal(go.Split(':')[1], Text("Title"));
         }
 
         Pick("defaultLightWeapon");
-        Assert.Equal("Pistol", T("Title"));
+        Assert.Equal("Pistol", Text("Title"));
         Assert.False(Shown("SilencerGroup"));
-        Assert.Equal("12/∞", T("Ammunition"));
+        Assert.Equal("12/∞", Text("Ammunition"));
         Assert.False(Info.BuyButton.activeSelf);
-        Assert.Equal("Armed", T("EquipText"));
+        Assert.Equal("Armed", Text("EquipText"));
         Assert.False(Info.EquipButtonComponent.interactable);
     }
 
@@ -161,7 +160,7 @@ public class ShopTests : World
         Assert.True(Good("weapon_p_m1911").equip.activeSelf);
         Assert.Equal("tapped", Input("tap Equip"));
         Assert.Equal("weapon_p_m1911", PlayerDataManager.LightWeapon);
-        Assert.Equal("Armed", T("EquipText"));
+        Assert.Equal("Armed", Text("EquipText"));
         Assert.True(Good("weapon_p_m1911").armed.activeSelf);
         Assert.False(Good("defaultLightWeapon").armed.activeSelf);
         Assert.True(Good("defaultLightWeapon").equip.activeSelf);

@@ -58,4 +58,5 @@ public abstract class World : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     protected static GameObject Named(string name) { return GameObject.Find(name); }
+    protected static string Text(string name) { return Named(name).GetComponent<UnityEngine.UI.Text>().text; }
 }
