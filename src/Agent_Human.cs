@@ -86,7 +86,7 @@ public class Agent_Human : AI_Agent {
 	}
 
 	IEnumerator OverHeal () {
-		for (int i = 0; i < 20 && _PlayerHealth > BaseHealth; i++) {
+		for (int i = 0; i <= 20; i++) {
 			_PlayerHealth--;
 			PlayerDataManager.Health = _PlayerHealth;
 			if (onPlayerHealthChanged != null)

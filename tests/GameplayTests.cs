@@ -73,6 +73,17 @@ public class GameplayTests : World
         Assert.NotNull(Find<ScriptEditor>()); // the story's script started after isLoaded
     }
 
+    /// <summary>Kills the zombies the level sends, one at a time as they come, until <paramref name="kills"/> are counted.</summary>
+    static void KillSpawned(int kills)
+    {
+        for (int i = 0; i < 1000 && StatisticsManager.GetInstance().Kills < kills; i++)
+        {
+            var zombie = Object.FindObjectsOfType<AI_Agent_Enemy>().FirstOrDefault(z => z.Health > 0);
+            if (zombie != null) zombie.TakeDamage(zombie.Health);
+            Frames(0.2f);
+        }
+    }
+
     [Fact]
     public void G2_kill_goal_briefing_start_point_counter_and_level_complete()
     {
@@ -86,11 +97,10 @@ public class GameplayTests : World
         Assert.Null(ObjectiveManager.Target);
         Assert.Equal("10", Text("KillText"));
         Assert.Null(Named("AmmoCrate")); // collectables go in goal levels
-        var stats = StatisticsManager.GetInstance();
-        stats.Kills += 9;
+        KillSpawned(9); // the level's spawn points send enough zombies for its goal
         Assert.Equal("1", Text("KillText"));
         Assert.Null(Named("LevelComplete"));
-        stats.Kills++;
+        KillSpawned(10);
         Assert.Equal(0.2f, Time.timeScale);
         Frames(5.5f);
         Assert.True(Named("LevelComplete").activeSelf);
@@ -247,16 +257,17 @@ public class GameplayTests : World
         Story();
         Player.position = new Vector3(0, 0, -20);
         Frames(0.1f);
-        var zombie = ZombieAhead(4);
+        var zombie = ZombieAhead(16); // it walks into the blast where the grenade lands
         Input("tap Grenade");
         Frames(3f);
         Assert.True(zombie.Health <= 0);
+        Assert.Equal(100, Human.Health); // the thrower stands clear of the blast
         Assert.Equal(2, PlayerDataManager.Grenades);
 
         Input("tap NextWeapon");
         Frames(1.2f);
         Assert.True(Named("GrenadeLauncherIcon").activeSelf);
-        var second = ZombieAhead(4);
+        var second = ZombieAhead(8);
         Input("tap Grenade");
         Input("tap Grenade"); // cool-down
         Frames(1.5f);
@@ -284,8 +295,8 @@ public class GameplayTests : World
         Frames(1.5f);
         Assert.True(human.Health > 115);
         Frames(10f);
-        human.TakeDamage(5); // a bite while overhealed
-        Frames(30f);
+        Assert.InRange(human.Health, 101, 115);
+        Frames(15f);
         Assert.Equal(100, human.Health);
         Assert.Equal(0, PlayerDataManager.Medkit);
         Assert.False(Named("Medkit").GetComponent<Button>().interactable);

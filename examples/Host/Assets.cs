@@ -125,6 +125,7 @@ public static class Assets
                 var g = go.AddComponent<Grenade>();
                 g.ExplosionType = grenade.Value;
                 g.ExplosionRadius = 5;
+                g.Force = 600; // lands about 7 m ahead, clear of its own radius
                 g.Explosion = Explosion;
                 g.ExplosionHole = Hole;
             }

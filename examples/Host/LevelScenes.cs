@@ -37,6 +37,7 @@ public static partial class Scenes
             var point = Ui.Go("SpawnPoint" + i, null, spawns[i]).AddComponent<SpawnPont>();
             point.tag = "SpawnPoint";
             point.SpawnDoctor = point.SpawnWorker = point.SpawnOffice = point.SpawnHomeless = true;
+            point.spawnlimit = int.MaxValue; // enough for every kill goal, the arena's endless waves included
             // a wall in front of each spawn point hides it from the middle of the level
             var wall = Ui.Go("Wall" + i, null, spawns[i] - spawns[i].normalized * 4 + Vector3.up * 2);
             wall.transform.LookAt(new Vector3(0, 2, 0));
