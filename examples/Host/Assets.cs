@@ -3,6 +3,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Audio;
+using I2.Loc;
 
 public static class Assets
 {
@@ -25,6 +26,14 @@ public static class Assets
         EngineHost.AddResource("NeutralAI", new RuntimeAnimatorController { name = "NeutralAI" });
         EngineHost.AddResource("UI_Template", new Material((Shader)null) { name = "UI_Template" });
         EngineHost.AddResource("Silencer", Ui.Clip("Silencer", 0.3f));
+        EngineHost.Asset("I2Languages", () =>
+        {
+            var source = new GameObject("I2Languages").AddComponent<LanguageSource>();
+            source.mLanguages.Add(new LanguageData { Name = "English", Code = "en" });
+            foreach (var term in new[] { new[] { "Error", "Error" }, new[] { "SendLog", "Something went wrong. Send the error log to the developers?" }, new[] { "Send", "Send" }, new[] { "Cancel", "Cancel" } })
+                source.mTerms.Add(new TermData { Term = term[0], Languages = new[] { term[1] } });
+            return source.gameObject;
+        });
 
         Weapons();
         Effects();

@@ -7,6 +7,8 @@
 //   key <KeyCode>             press a key for one frame
 //   wait <seconds>            run the frames
 //   status                    what the screen shows: level, player, weapon, goal, zombies, messages
+//   answer yes|no             answer the native dialog that is open
+//   network off|on            take the device off the network, or back on
 //   quit
 using System;
 using System.Linq;
@@ -48,6 +50,15 @@ public static class Program
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
                 EngineHost.Step(Frame);
                 return "pressed";
+            case "answer":
+                var dialog = UnityEngine.Object.FindObjectOfType<AndroidDialog>();
+                if (dialog == null) return "no dialog is open";
+                dialog.Answer(name == "yes" ? AndroidDialogResult.YES : AndroidDialogResult.NO);
+                EngineHost.Step(Frame);
+                return "answered";
+            case "network":
+                Application.internetReachability = name == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                return "network " + name;
         }
         var target = GameObject.Find(name);
         if (target == null) return "no active object named " + name;

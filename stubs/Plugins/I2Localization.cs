@@ -1,8 +1,8 @@
 // Stand-in for I2 Localization (I2.Loc): a Localize component that shows a term's translation on
 // its Text, the LocalizationManager that looks terms up, and the LanguageSource that holds them.
-// This project ships no language source: unless the host registers one at the resource path
-// "I2Languages" (where I2 loads its global source from), lookups answer false and Localize shows
-// the term itself.
+// The global source is the one the host registers at the resource path "I2Languages" (where I2
+// loads it from); a term it does not hold, or any term with no source, answers false and Localize
+// shows the term itself.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
