@@ -24,7 +24,7 @@ public class AI_GoToTarget : StateMachineBehaviour
 
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		if (Target != null && agent.enabled)
+		if (Target != null && agent.enabled && agent.isOnNavMesh)
 		{
 			agent.destination = Target.transform.position;
 		}

@@ -54,7 +54,7 @@ public class AI_Wander : StateMachineBehaviour
 		{
 			if(aiAgent.Patrol && iterator >= aiAgent.Waypoints.Count) { iterator = 0; }
 
-			while(WanderTarget == null || WanderTarget == LastTarget)
+			while(WanderTarget == null || (WanderTarget == LastTarget && aiAgent.Waypoints.Count > 1))
 			{ 
 				WanderTarget = aiAgent.Waypoints[aiAgent.Patrol ? iterator : Utils.RandomRange(0, aiAgent.Waypoints.Count - 1)];
 			}

@@ -118,7 +118,8 @@ public class ByteDataParser
     {
         if (code.Length != 4) { return "ByteData must contain 4 digit"; }
 
-        BData Data = ParseByteData(Convert.ToInt32(code));
+        int value;
+        BData Data = int.TryParse(code, out value) ? ParseByteData(value) : null;
 
         if (Data == null) return "Parse error";
 

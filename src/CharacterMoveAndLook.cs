@@ -219,7 +219,8 @@ public class CharacterMoveAndLook : MonoBehaviour
 
     public void SlowDown(float timer)
     {
-        Speed = Speed / 10;
+        Speed = SpeedCache / 10;
+        CancelInvoke("SpeedUp");
         Invoke("SpeedUp", timer);
     }
 

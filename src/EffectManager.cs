@@ -59,7 +59,7 @@ public class EffectManager : Singleton<EffectManager>
 			if (pref == null)
 				continue;
 			var poolsize = Convert.ToInt32(pref.name.Split('_')[1]);
-			var scale = Convert.ToSingle(pref.name.Split('_')[2]);
+			var scale = Convert.ToSingle(pref.name.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture);
 			Effects.Add(new EffectPooled(o as PhysicMaterial, pref, poolsize, scale));
 		}
 
@@ -86,7 +86,8 @@ public class EffectManager : Singleton<EffectManager>
 				foreach (Transform child in newObj.transform)
 				{
 					particles = child.gameObject.GetComponent<ParticleSystem>();
-					particles.startSize *= scale;
+					if (particles != null)
+						particles.startSize *= scale;
 				}
 			}
 			else

@@ -70,7 +70,7 @@ public class Levels_Manager : Singleton<Levels_Manager>
         Level NextLevel = Singleton<Levels_Manager>.GetInstance().Levels[id];
         
         string str = NextLevel.UnlockIDs;
-        string[] ids = str.Split(' ');
+        string[] ids = str.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         
         foreach(string s in ids)
         {

@@ -82,7 +82,8 @@ public class LightProbeFromNavmesh : MonoBehaviour
     public float CleanupTreshold = 0.05f;
 
     /// <summary>
-    /// World-space lower X and Z corner of the box, set by GenerateOutdoor as the grid origin.
+    /// Lower X and Z corner of the box, relative to this object, set by GenerateOutdoor as the grid
+    /// origin.
     /// </summary>
     [Space (10)]
     private float minX;
@@ -154,7 +155,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
         for (int i = 0; i < WeldedProbes.Count; i++) {  
         
             var go = new GameObject ("Point_" + (100 + i));
-            go.transform.position = WeldedProbes[i];
+            go.transform.position = transform.position + WeldedProbes[i];
             go.tag = "SpawnPoint";
             IconManager.AssignLabel (go);
         }
@@ -186,7 +187,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
             }
             if (temp_treshold > CleanupTreshold*3)
             {
-                WeldedProbes.Add (p[q]);
+                WeldedProbes.Add (p[q] - transform.position);
             }
         }
 
@@ -205,13 +206,13 @@ public class LightProbeFromNavmesh : MonoBehaviour
         boxCollider = GetComponent<BoxCollider>();
         // Taking the smaller of center plus or minus half the size gives the lower edge even when
         // the size is negative.
-        minX = Mathf.Min (transform.position.x + boxCollider.center.x + boxCollider.size.x / 2, transform.position.x + boxCollider.center.x - boxCollider.size.x / 2);
-        minZ = Mathf.Min (transform.position.z + boxCollider.center.z + boxCollider.size.z / 2, transform.position.z + boxCollider.center.z - boxCollider.size.z / 2);
-        // Cell count per axis is the box size divided by EdgeSplitThreshold, truncated. Example:
-        // size 40 and threshold 8 give 5 cells of 8 units, and the inclusive loops place 6 × 6 =
-        // 36 points per layer.
-        int ix = (int)(boxCollider.size.x / EdgeSplitThreshold);
-        int iz = (int)(boxCollider.size.z / EdgeSplitThreshold);
+        minX = Mathf.Min (boxCollider.center.x + boxCollider.size.x / 2, boxCollider.center.x - boxCollider.size.x / 2);
+        minZ = Mathf.Min (boxCollider.center.z + boxCollider.size.z / 2, boxCollider.center.z - boxCollider.size.z / 2);
+        // Cell count per axis is the box size divided by EdgeSplitThreshold, truncated, and at
+        // least one. Example: size 40 and threshold 8 give 5 cells of 8 units, and the inclusive
+        // loops place 6 × 6 = 36 points per layer.
+        int ix = Mathf.Max (1, (int)(boxCollider.size.x / EdgeSplitThreshold));
+        int iz = Mathf.Max (1, (int)(boxCollider.size.z / EdgeSplitThreshold));
 
         if (GenerateFloor)
         {
@@ -421,9 +422,9 @@ public class LightProbeFromNavmesh : MonoBehaviour
                 // group's probe positions are local to it.
                 var ProbeVectorFloor = vec - transform.position + FloorVector;
                 var ProbeVectorCelling = vec - transform.position + CellingVector;
-                // The middle offset is half the difference between the two levels: 0.1 and 3.0
-                // give a y offset of 1.45.
-                var ProbeVectorMiddle = vec - transform.position + ((CellingVector - FloorVector) / 2);
+                // The middle offset lies halfway between the two levels: 0.1 and 3.0 give a y
+                // offset of 1.55.
+                var ProbeVectorMiddle = vec - transform.position + FloorVector + ((CellingVector - FloorVector) / 2);
 
                 if (GenerateFloor)
                     Probe.Add(ProbeVectorFloor);
@@ -456,7 +457,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
 
                         var ProbeVectorFloor = ProbeVector - transform.position + FloorVector;
                         var ProbeVectorCelling = ProbeVector - transform.position + CellingVector;
-                        var ProbeVectorMiddle = ProbeVector - transform.position + ((CellingVector - FloorVector) / 2);
+                        var ProbeVectorMiddle = ProbeVector - transform.position + FloorVector + ((CellingVector - FloorVector) / 2);
 
                         if (GenerateFloor)
                             Probe.Add(ProbeVectorFloor);
@@ -560,7 +561,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
 
                     var ProbeVectorFloor = ProbeVector - transform.position + FloorVector;
                     var ProbeVectorCelling = ProbeVector - transform.position + CellingVector;
-                    var ProbeVectorMiddle = ProbeVector - transform.position + ((CellingVector - FloorVector) / 2);
+                    var ProbeVectorMiddle = ProbeVector - transform.position + FloorVector + ((CellingVector - FloorVector) / 2);
 
                     if (GenerateFloor)
                         Probe.Add(ProbeVectorFloor);

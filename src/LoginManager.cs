@@ -113,11 +113,13 @@ public class LoginManager : MonoBehaviour {
             Debug.Log(PlayerScore);
             if (PlayerDataManager.XP > PlayerScore || PlayerDataManager.Arena > ArenaScore)
             {
-                PlayerScore = PlayerDataManager.XP;
-                ArenaScore = PlayerDataManager.Arena;
+                PlayerScore = Mathf.Max(PlayerScore, PlayerDataManager.XP);
+                ArenaScore = Mathf.Max(ArenaScore, PlayerDataManager.Arena);
                 Singleton<PlayServices>.GetInstance().PostScore(PlayerScore, PlayServices.LeaderboardId.PlayersTop);
                 Singleton<PlayServices>.GetInstance().PostScore(ArenaScore, PlayServices.LeaderboardId.ArenaTop);
                 Icon.Value = Singleton<StatisticsManager>.GetInstance().GetLevelByXP(PlayerScore);
+                PlayerDataManager.XP = PlayerScore;
+                PlayerDataManager.Arena = ArenaScore;
             }
             else
             {

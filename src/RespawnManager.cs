@@ -286,7 +286,7 @@ public class RespawnManager : Singleton<RespawnManager>
     
     public void SpawnAtPoint(string ObjectName)
     {
-        SpawnAtPoint (GameObject.Find(ObjectName).transform.position, EnemiesPool[Utils.RandomRange(0,EnemiesPool.Count-1)]);
+        SpawnAtPoint (GameObject.Find(ObjectName).transform.position, EnemiesPool.Count > 0 ? EnemiesPool[Utils.RandomRange(0,EnemiesPool.Count-1)] : null);
     }
     
     public void SpawnAtPointAllowed(string ObjectName)

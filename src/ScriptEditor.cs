@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Linq;
+using System.Globalization;
 public class ScriptEditor : SingletonTemporary<ScriptEditor> {
 
     private const string d = "ScriptEditor ";
@@ -124,15 +125,15 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor> {
 		} 
 		object value;
 		string cached = input;
-		input = input.Replace ('.', ',').ToLower ();
+		input = input.ToLower ();
 		switch (input.Split (',').Length) {
 		case 0:
 		case 1:
-			if (input.Contains ("true")) {
+			if (input == "true") {
 					LevelScript.Add (new ScriptEntry(method, true));
 				return;
 			}
-			if (input.Contains ("false")) {
+			if (input == "false") {
 					LevelScript.Add (new ScriptEntry(method, false));
 				return;
 			}
@@ -140,14 +141,14 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor> {
 					LevelScript.Add (new ScriptEntry(method, cached));
 				return;
 			}
-				LevelScript.Add (new ScriptEntry(method, System.Convert.ToSingle (input)));
+				LevelScript.Add (new ScriptEntry(method, System.Convert.ToSingle (input, CultureInfo.InvariantCulture)));
 			return;
 		case 2:
-			value = new UnityEngine.Vector2 (System.Convert.ToSingle (input.Split (',') [0]), System.Convert.ToSingle (input.Split (',') [1]));
+			value = new UnityEngine.Vector2 (System.Convert.ToSingle (input.Split (',') [0], CultureInfo.InvariantCulture), System.Convert.ToSingle (input.Split (',') [1], CultureInfo.InvariantCulture));
 				LevelScript.Add (new ScriptEntry(method, value));
 			return;
 		case 3:
-			value = new UnityEngine.Vector3 (System.Convert.ToSingle (input.Split (',') [0]), System.Convert.ToSingle (input.Split (',') [1]), System.Convert.ToSingle (input.Split (',') [2]));
+			value = new UnityEngine.Vector3 (System.Convert.ToSingle (input.Split (',') [0], CultureInfo.InvariantCulture), System.Convert.ToSingle (input.Split (',') [1], CultureInfo.InvariantCulture), System.Convert.ToSingle (input.Split (',') [2], CultureInfo.InvariantCulture));
 				LevelScript.Add (new ScriptEntry(method, value));
 			return;
 		}

@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -294,12 +295,12 @@ public abstract class Weapon : MonoBehaviour
 
         this.WeaponName = Entry.Name;
         // Decimal commas in the table become dots before conversion.
-        this.Caliber = Convert.ToSingle(Entry.Caliber.Replace(",","."));
-        this.ProjectileWeight = Convert.ToSingle(Entry.Projectile.Replace(",", "."));
-        this.FireRate = Convert.ToSingle(Entry.RPM.Replace(",", "."));
-        this.ReloadTime = Convert.ToSingle(Entry.ReloadTime.Replace(",", "."));
-        this.Weight = Convert.ToSingle(Entry.Weight.Replace(",", "."));
-        this.MaxRange = Convert.ToSingle(Entry.Range.Replace(",", "."));
+        this.Caliber = Convert.ToSingle(Entry.Caliber.Replace(",","."), CultureInfo.InvariantCulture);
+        this.ProjectileWeight = Convert.ToSingle(Entry.Projectile.Replace(",", "."), CultureInfo.InvariantCulture);
+        this.FireRate = Convert.ToSingle(Entry.RPM.Replace(",", "."), CultureInfo.InvariantCulture);
+        this.ReloadTime = Convert.ToSingle(Entry.ReloadTime.Replace(",", "."), CultureInfo.InvariantCulture);
+        this.Weight = Convert.ToSingle(Entry.Weight.Replace(",", "."), CultureInfo.InvariantCulture);
+        this.MaxRange = Convert.ToSingle(Entry.Range.Replace(",", "."), CultureInfo.InvariantCulture);
         this.ClipSize = Convert.ToInt32(Entry.ClipSize.Replace(",", "."));
         this.MaxClips = Convert.ToInt32(Entry.ClipCount.Replace(",", "."));
 
@@ -464,8 +465,9 @@ public abstract class Weapon : MonoBehaviour
     public void StartFire()
     {
         // The shot interval is 60 / FireRate seconds, so 600 RPM gives 0.1 s. A new burst starts
-        // only when the weapon is not already firing and that long has passed since the last Fire.
-        if (!isFiring && (Time.timeSinceLevelLoad - time) > 1 / (this.FireRate / 60))
+        // only when the weapon is not already firing and that long has passed since the last Fire;
+        // the default grenade and medkit never take this path.
+        if (!isFiring && (Time.timeSinceLevelLoad - time) > 1 / (this.FireRate / 60) && this.GoogleIAPKey != ShopManager.IAPid.defaultGrenade && this.GoogleIAPKey != ShopManager.IAPid.defaultMedkit)
         {
             isFiring = true;
             Fire();
@@ -474,7 +476,7 @@ public abstract class Weapon : MonoBehaviour
             InvokeRepeating("Fire", 1 / (this.FireRate / 60), 1 / (this.FireRate / 60));
         }
 
-        // The default grenade and medkit fire on every press, whatever the cooldown.
+        // The default grenade and medkit fire once on every press, whatever the cooldown.
         if(this.GoogleIAPKey == ShopManager.IAPid.defaultGrenade || this.GoogleIAPKey == ShopManager.IAPid.defaultMedkit)
         {
             isFiring = true;

@@ -55,11 +55,11 @@ public class WeaponBrust : Weapon {
 
     protected override void LoadAmmoIntoClip(int count,int AmmoDecrement)
     {
-        // A full-clip request while shells remain only fills the gap: with ClipSize 8 and Clip 3
-        // it loads 5 and takes at most 5 from the reserve.
-        if (count == this.ClipSize && Clip > 0)
+        // A request while shells remain only fills the gap: with ClipSize 8 and Clip 3 it loads
+        // at most 5 and takes at most that many from the reserve.
+        if (Clip > 0)
         {
-            count = this.ClipSize - this.Clip;
+            count = Mathf.Min(count, this.ClipSize - this.Clip);
             AmmoDecrement = Mathf.Min(count, AmmoDecrement);
         }
 
@@ -124,7 +124,7 @@ public class WeaponBrust : Weapon {
 
     public void ReloadWholeClip()
     {
-        if (this.CollectableClipID == AmmoType.None)
+        if (this.CollectableClipID == AmmoType.None || this.Ammo == -1)
         {
             LoadAmmoIntoClip(this.ClipSize, 0);
         }else if (this.Ammo >= this.ClipSize)

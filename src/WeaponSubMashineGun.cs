@@ -1,6 +1,6 @@
 /*
  * Submachine gun that can fire one or two barrels. With TwoHands set, each FireNow call spends two
- * rounds, shows both muzzle flashes and raycasts twice. Shots still rises by one per call, and
+ * rounds (the last one alone), shows both muzzle flashes and raycasts twice. Shots still rises by one per call, and
  * each ray that hits adds one to Hits.
  */
 using UnityEngine;
@@ -71,7 +71,7 @@ public class WeaponSubMashineGun : Weapon{
 		
 		AnimatorChange("Fire");
 		--Clip;
-		if(TwoHands){
+		if(TwoHands && Clip > 0){
 			--Clip;
 		}
 		StatisticsManager.GetInstance().Shots++;

@@ -54,9 +54,10 @@ public class GameplayTests : World
     {
         var eyes = Camera.main.transform;
         var point = new GameObject("Ahead");
-        point.transform.position = eyes.position + eyes.forward * distance - Vector3.up * 1.6f;
+        var at = point.transform.position = eyes.position + eyes.forward * distance - Vector3.up * 1.6f;
         RespawnManager.GetInstance().SpawnDoctorAtPoint("Ahead");
-        return Object.FindObjectsOfType<AI_Agent_Enemy>().OrderBy(z => (z.transform.position - point.transform.position).sqrMagnitude).First();
+        Object.DestroyImmediate(point);
+        return Object.FindObjectsOfType<AI_Agent_Enemy>().OrderBy(z => (z.transform.position - at).sqrMagnitude).First();
     }
 
     [Fact]
@@ -206,6 +207,7 @@ public class GameplayTests : World
     public void G3_loadout_stats_modifiers_crates_and_partial_reload()
     {
         BootOwningShotgun();
+        CommaDecimals(); // the table's numbers read the same on such a device
         PlayerDataManager.LightWeapon = "weapon_p_m1911"; // not owned: the default pistol
         Load(2);
         Input("tap OK");
@@ -233,6 +235,28 @@ public class GameplayTests : World
         rifle.SendMessage("ReloadDone");
         Assert.Equal(25, rifle.Clip);
         Assert.Equal(0, rifle.Ammo);
+        foreach (var sku in new[] { "weapon_mg_m249", "weapon_sr_l96a1" })
+        {
+            var gun = Object.Instantiate((GameObject)Resources.Load("Weapons/" + sku)).GetComponent<Weapon>();
+            gun.Clip = 2; gun.Ammo = 1;
+            gun.SendMessage("ReloadDone");
+            Assert.Equal((3, 0), ((int)gun.Clip, (int)gun.Ammo));
+        }
+        // the shotgun's whole-clip event fills only the gap, and unlimited ammo stays unlimited
+        var brust = (WeaponBrust)shotgun;
+        brust.Clip = 7; brust.Ammo = 5;
+        brust.ReloadWholeClip();
+        Assert.Equal((8, 4), ((int)brust.Clip, (int)brust.Ammo));
+        brust.Clip = 0; brust.Ammo = -1;
+        brust.ReloadWholeClip();
+        Assert.Equal((8, -1), ((int)brust.Clip, (int)brust.Ammo));
+        // two-handed with one round left: one shot
+        var smg = Object.Instantiate((GameObject)Resources.Load("Weapons/weapon_smg_mp5")).GetComponent<WeaponSubMashineGun>();
+        smg.TwoHands = true;
+        Frames(2.1f); // its first reload
+        smg.Clip = 1;
+        smg.StartFire();
+        Assert.Equal(0, (int)smg.Clip);
     }
 
     [Fact]
@@ -268,6 +292,7 @@ public class GameplayTests : World
         Frames(1.2f);
         Assert.True(Named("GrenadeLauncherIcon").activeSelf);
         var second = ZombieAhead(8);
+        Assert.True(second.Health > 0);
         Input("tap Grenade");
         Input("tap Grenade"); // cool-down
         Frames(1.5f);
@@ -285,6 +310,7 @@ public class GameplayTests : World
         PlayerDataManager.Medkit = 2;
         Story();
         var human = Human;
+        human.Medkit.FireRate = 600; // one use a press, whatever its rate
         human.Health = 50;
         Input("tap Medkit");
         Frames(1.5f);

@@ -222,15 +222,16 @@ public class InteractionTests : World
     [Fact]
     public void Script_entries_parse_to_text_bools_numbers_and_vectors_and_skip_comments()
     {
+        CommaDecimals();
         var editor = new GameObject("ScriptEditor").AddComponent<ScriptEditor>();
         foreach (var e in new[] { (ScriptEditor.Methods.WaitForAction, ""), (ScriptEditor.Methods.Comment, "a note"), (ScriptEditor.Methods.GoTo, "Target1"),
             (ScriptEditor.Methods.LockDoor, "TrueDoor"), (ScriptEditor.Methods.UnlockDoor, "false"), (ScriptEditor.Methods.ShowDialogue, "12"),
-            (ScriptEditor.Methods.GoTo, "1.5"), (ScriptEditor.Methods.GoTo, "1,2,3") })
+            (ScriptEditor.Methods.GoTo, "1.5"), (ScriptEditor.Methods.GoTo, "1,2,3"), (ScriptEditor.Methods.GoTo, "0.5,2,3.25"), (ScriptEditor.Methods.GoTo, "Door.001") })
             editor.script.Add(new ScriptEditor.Script { methodname = e.Item1, parameters = e.Item2 });
         typeof(ScriptEditor).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
         var entries = (List<ScriptEditor.ScriptEntry>)typeof(ScriptEditor).GetField("LevelScript", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
-        Assert.Equal(new[] { "WaitForAction", "GoTo", "LockDoor", "UnlockDoor", "ShowDialogue", "GoTo", "GoTo" }, entries.Select(e => e.Method));
-        Assert.Equal(new object[] { null, "Target1", true, false, 12f, new Vector2(1, 5), new Vector3(1, 2, 3) }, entries.Select(e => e.Data));
+        Assert.Equal(new[] { "WaitForAction", "GoTo", "LockDoor", "UnlockDoor", "ShowDialogue", "GoTo", "GoTo", "GoTo", "GoTo" }, entries.Select(e => e.Method));
+        Assert.Equal(new object[] { null, "Target1", "TrueDoor", false, 12f, 1.5f, new Vector3(1, 2, 3), new Vector3(0.5f, 2, 3.25f), "Door.001" }, entries.Select(e => e.Data));
     }
 
     [Fact]

@@ -82,6 +82,10 @@ public class MenuTests : World
         Input("tap Levels");
         Assert.False(Entry("Hold on").Lock.activeSelf);
         Assert.False(Entry("The story").Lock.activeSelf);
+        // an unlock list with extra spaces
+        Levels_Manager.GetInstance().Levels[1] = new Levels_Manager.Level { SceneName = "Level2", UnlockIDs = " 4  ", NextLevelId = -1 };
+        Levels_Manager.GetInstance().UnlockNextLevel();
+        Assert.Equal(1, PlayerDataManager.GetInt("Level1", 0));
     }
 
     [Fact]

@@ -45,11 +45,13 @@ public class SystemsTests : World
     [Fact]
     public void Effect_pools_sized_and_scaled_by_name()
     {
+        CommaDecimals();
         foreach (var n in new[] { "Stone", "Sand", "Glass" }) EngineHost.AddResource("PhysicsMaterials/" + n, new PhysicMaterial(n));
         var stone = Off("Stone_3_2");
         stone.AddComponent<ParticleSystem>();
         stone.AddComponent<EffectController>();
         Ui.Go("Sparks", stone.transform).AddComponent<ParticleSystem>().startSize = 0.5f;
+        Ui.Go("Light", stone.transform); // no particles
         EngineHost.AddResource("Effects/Stone_3_2", stone);
         EngineHost.AddResource("Effects/Glass_2_0.5", Off("Glass_2_0.5"));
         var em = EffectManager.GetInstance();
@@ -218,19 +220,26 @@ public class SystemsTests : World
         Assert.Equal(new[] { "Point_100", "Point_101", "Point_102", "Point_103" }, marks.Select(m => m.name).OrderBy(n => n));
         Assert.Contains(marks, m => m.transform.position == V(0, 3, 0));
 
+        // away from the origin: the group's positions are its own, the markers stand in the world
+        gen.transform.position = V(100, 0, 0);
+        gen.GenerateGO();
+        Assert.Contains(GameObject.FindGameObjectsWithTag("SpawnPoint"), m => m.transform.position == V(0, 3, 0));
         gen.GeneratorType = LightProbeFromNavmesh._GenerationType.Outdoor;
         gen.GetComponent<BoxCollider>().size = V(40, 10, 40);
         gen.Generate();
         Assert.Equal(72, Pos(gen).Length);
         Near(V(-20, 0.1f, -20), Pos(gen)[0]);
         Near(V(20, 3, 20), Pos(gen)[71]);
+        gen.GetComponent<BoxCollider>().size = V(1, 1, 1); // smaller than the split threshold: one cell
+        gen.Generate();
+        Assert.Equal(new[] { V(-0.5f, 0.1f, -0.5f), V(-0.5f, 0.1f, 0.5f), V(0.5f, 0.1f, -0.5f), V(0.5f, 0.1f, 0.5f) }, Pos(gen).Take(4));
 
         var sh = new SphericalHarmonicsL2[2];
         for (int i = 0; i < 9; i++) { sh[0][1, i] = 0.1f / 9; sh[1][2, i] = 1f / 9; }
         LightmapSettings.lightProbes = new LightProbes { positions = new[] { Vector3.one, Vector3.up }, bakedProbes = sh };
         gen.CleanDark();
         Assert.Equal(1, gen.ProbesCount);
-        Assert.Equal(new[] { Vector3.up }, Pos(gen));
+        Assert.Equal(new[] { V(-100, 1, 0) }, Pos(gen));
     }
 
     [Fact]

@@ -10,6 +10,11 @@ using UnityEngine;
 
 public abstract class World : IDisposable
 {
+    static readonly System.Globalization.CultureInfo Culture = System.Globalization.CultureInfo.CurrentCulture;
+
+    /// <summary>A device whose regional format writes decimal commas.</summary>
+    protected static void CommaDecimals() { System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"); }
+
     protected World()
     {
         EngineHost.Reset();
@@ -21,6 +26,7 @@ public abstract class World : IDisposable
 
     public virtual void Dispose()
     {
+        System.Globalization.CultureInfo.CurrentCulture = Culture;
         EngineHost.Reset();
         EngineHost.RethrowExceptions = false;
     }

@@ -225,9 +225,9 @@ public class ZombieTests : World
         z.Patrol = true;
         z.Waypoints = points.Select(p => Ui.Go("W", null, p).transform).ToList();
         var visits = new System.Collections.Generic.List<int>();
-        var run = Task.Run(() =>
+        System.Func<int, Task> visit = n => Task.Run(() =>
         {
-            for (int f = 0; f < 4000 && visits.Count < 4; f++)
+            for (int f = 0; f < 4000 && visits.Count < n; f++)
             {
                 string was = State(z);
                 Frames(0.02f);
@@ -235,8 +235,13 @@ public class ZombieTests : World
                     visits.Add(System.Array.FindIndex(points, p => Vector3.Distance(p, z.transform.position) < 1));
             }
         });
+        var run = visit(4);
         Assert.Same(run, await Task.WhenAny(run, Task.Delay(60000))); // else wander hangs
         Assert.Equal(new[] { 0, 1, 2, 0 }, visits);
+        z.Waypoints.RemoveRange(1, 2); // one waypoint: it goes back there again and again
+        run = visit(6);
+        Assert.Same(run, await Task.WhenAny(run, Task.Delay(60000)));
+        Assert.Equal(new[] { 0, 1, 2, 0, 0, 0 }, visits);
     }
 
     [Fact]
