@@ -464,10 +464,11 @@ public abstract class Weapon : MonoBehaviour
     /// </summary>
     public void StartFire()
     {
+        bool onePerPress = this.GoogleIAPKey == ShopManager.IAPid.defaultGrenade || this.GoogleIAPKey == ShopManager.IAPid.defaultMedkit;
         // The shot interval is 60 / FireRate seconds, so 600 RPM gives 0.1 s. A new burst starts
         // only when the weapon is not already firing and that long has passed since the last Fire;
         // the default grenade and medkit never take this path.
-        if (!isFiring && (Time.timeSinceLevelLoad - time) > 1 / (this.FireRate / 60) && this.GoogleIAPKey != ShopManager.IAPid.defaultGrenade && this.GoogleIAPKey != ShopManager.IAPid.defaultMedkit)
+        if (!isFiring && (Time.timeSinceLevelLoad - time) > 1 / (this.FireRate / 60) && !onePerPress)
         {
             isFiring = true;
             Fire();
@@ -477,7 +478,7 @@ public abstract class Weapon : MonoBehaviour
         }
 
         // The default grenade and medkit fire once on every press, whatever the cooldown.
-        if(this.GoogleIAPKey == ShopManager.IAPid.defaultGrenade || this.GoogleIAPKey == ShopManager.IAPid.defaultMedkit)
+        if(onePerPress)
         {
             isFiring = true;
             Fire();

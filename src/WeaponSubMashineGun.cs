@@ -1,7 +1,7 @@
 /*
  * Submachine gun that can fire one or two barrels. With TwoHands set, each FireNow call spends two
- * rounds (the last one alone), shows both muzzle flashes and raycasts twice. Shots still rises by one per call, and
- * each ray that hits adds one to Hits.
+ * rounds (the last one alone), shows both muzzle flashes and raycasts twice. Shots still rises by
+ * one per call, and each ray that hits adds one to Hits.
  */
 using UnityEngine;
 
