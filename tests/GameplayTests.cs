@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// G1-G6: playing a level (load, objectives, weapons, grenade and medkit, damage and death, move and look).
+// Playing a level (load, objectives, weapons, grenade and medkit, damage and death, move and look).
 public class GameplayTests : World
 {
     public override void Dispose()
@@ -61,7 +61,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G1_loading_stands_the_player_on_the_ground_and_starts_the_pools()
+    public void Loading_stands_the_player_on_the_ground_and_starts_the_pools()
     {
         StartLevel(2);
         Assert.True(LoadGameplayComponent.GetInstance().isLoaded);
@@ -86,7 +86,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G2_kill_goal_briefing_start_point_counter_and_level_complete()
+    public void Kill_goal_briefing_start_point_counter_and_level_complete()
     {
         StartLevel(0);
         Assert.True(Named("Briefing").activeSelf);
@@ -108,7 +108,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G2_time_endless_and_story_goals()
+    public void Time_endless_and_story_goals()
     {
         StartLevel(1);
         Assert.Equal("Hold the street until help arrives.", Text("Description").Trim());
@@ -151,7 +151,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G3_weapons_fire_hit_reload_and_switch_by_buttons()
+    public void Weapons_fire_hit_reload_and_switch_by_buttons()
     {
         PlayerDataManager.AutoFire = false;
         Play(0);
@@ -186,7 +186,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G3_auto_fire_shoots_only_at_an_enemy_in_line_and_stops_at_death()
+    public void Auto_fire_shoots_only_at_an_enemy_in_line_and_stops_at_death()
     {
         Play(0);
         var pistol = Human.CurrentWeapon;
@@ -204,7 +204,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G3_loadout_stats_modifiers_crates_and_partial_reload()
+    public void Loadout_stats_modifiers_crates_and_partial_reload()
     {
         BootOwningShotgun();
         CommaDecimals(); // the table's numbers read the same on such a device
@@ -260,7 +260,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G3_shotgun_reloads_in_a_goal_level()
+    public void Shotgun_reloads_in_a_goal_level()
     {
         PlayerDataManager.AutoFire = false;
         BootOwningShotgun();
@@ -273,7 +273,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G4_hand_grenade_and_launcher_reach_enemies_in_the_radius()
+    public void Hand_grenade_and_launcher_reach_enemies_in_the_radius()
     {
         PlayerDataManager.Grenades = 3;
         PlayerDataManager.SetGrenadeLaucher("defaultHeavyWeapon", true);
@@ -305,7 +305,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G4_medkit_heals_to_full_or_overheals_by_20_which_drains()
+    public void Medkit_heals_to_full_or_overheals_by_20_which_drains()
     {
         PlayerDataManager.Medkit = 2;
         Story();
@@ -329,7 +329,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G5_damage_flash_fall_explosion_death_and_game_over()
+    public void Damage_flash_fall_explosion_death_and_game_over()
     {
         PlayerDataManager.AutoFire = false;
         Story();
@@ -355,7 +355,7 @@ public class GameplayTests : World
     }
 
     [Fact]
-    public void G6_joysticks_move_and_turn_the_player_and_bob_the_hands()
+    public void Joysticks_move_and_turn_the_player_and_bob_the_hands()
     {
         Story();
         var start = Player.position;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// G11 interactions, G12 the level script, G13 dialogue and messages.
+// Interactions, the level script, dialogue and messages.
 public class InteractionTests : World
 {
     static Transform Player { get { return GameObject.FindGameObjectWithTag("Player").transform; } }
@@ -15,7 +15,7 @@ public class InteractionTests : World
     static void MoveTo(float x, float z) { Player.position = new Vector3(x, 0.6f, z); Frames(0.1f); }
 
     [Fact]
-    public void G11_the_interact_button_opens_and_closes_the_nearest_door()
+    public void The_interact_button_opens_and_closes_the_nearest_door()
     {
         StartLevel(0);
         Input("tap BriefingOK");
@@ -40,7 +40,7 @@ public class InteractionTests : World
     }
 
     [Fact]
-    public void G12_the_story_script_runs_from_its_dialogue_to_the_end_of_the_level()
+    public void The_story_script_runs_from_its_dialogue_to_the_end_of_the_level()
     {
         StartLevel(2);
         Assert.Equal(0f, Time.timeScale);
@@ -65,7 +65,7 @@ public class InteractionTests : World
     }
 
     [Fact]
-    public void G13_dialogue_stops_time_until_OK_which_runs_the_next_step()
+    public void Dialogue_stops_time_until_OK_which_runs_the_next_step()
     {
         StartLevel(2);
         Assert.True(Named("DialoguePanel").activeSelf);

@@ -1,6 +1,6 @@
 using Xunit;
 
-// M3: level codes.
+// Level codes.
 public class LevelCodeTests : World
 {
     [Fact]

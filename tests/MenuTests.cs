@@ -5,7 +5,7 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
 
-// Menus, levels, settings, pause and statistics (M1, M2, M4, M5, M6, G14).
+// Menus, levels, settings, pause and statistics.
 public class MenuTests : World
 {
     static Level Entry(string name) { return Resources.FindObjectsOfTypeAll<Level>().First(l => l.Name == name); }
@@ -18,7 +18,7 @@ public class MenuTests : World
     static float Mixer(string p) { float v; Resources.FindObjectsOfTypeAll<AudioMixerGroup>().First(g => g.name == "Master").audioMixer.GetFloat(p, out v); return v; }
 
     [Fact]
-    public void M1_level_select_shows_story_or_arena_entries_with_their_locks()
+    public void Level_select_shows_story_or_arena_entries_with_their_locks()
     {
         Boot();
         Assert.Equal("tapped", Input("tap Levels"));
@@ -33,7 +33,7 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void M2_new_game_continue_entry_and_back_to_menu()
+    public void New_game_continue_entry_and_back_to_menu()
     {
         Boot();
         Input("tap NewGame");
@@ -62,7 +62,7 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void M4_level_complete_unlocks_and_continues_to_the_next_level()
+    public void Level_complete_unlocks_and_continues_to_the_next_level()
     {
         Play(0);
         Find<Agent_Human>().LevelComplete();
@@ -89,7 +89,7 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void M5_settings_are_saved_picked_up_and_kept_across_a_restart()
+    public void Settings_are_saved_picked_up_and_kept_across_a_restart()
     {
         Play(0);
         Input("tap PauseButton");
@@ -129,7 +129,7 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void M6_pause_settings_resume_and_quit_to_the_end_screen()
+    public void Pause_settings_resume_and_quit_to_the_end_screen()
     {
         Play(0);
         Input("tap PauseButton");
@@ -155,7 +155,7 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void G14_statistics_hud_and_end_screen()
+    public void Statistics_hud_and_end_screen()
     {
         Play(0);
         var stats = StatisticsManager.GetInstance();

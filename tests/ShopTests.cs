@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// P5: the shop of the menu scene, with the billing stand-in answering unpaid. Only these tests
+// The shop of the menu scene, with the billing stand-in answering unpaid. Only these tests
 // mark an item paid, by adding a purchase to the stand-in's inventory.
 public class ShopTests : World
 {

@@ -5,7 +5,7 @@ using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Xunit;
 
-// S1-S5: effects, audio, graphics tiers, light probe and material tools, HUD helpers.
+// Effects, audio, graphics tiers, light probe and material tools, HUD helpers.
 public class SystemsTests : World
 {
     static void Near(Vector3 e, Vector3 a) { Assert.True((e - a).magnitude < 0.02f, e + " != " + a); }

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-// G7-G10: zombie hit zones, life and pool, states (played by the host's ZombieBrain or the test), spawning.
+// Zombie hit zones, life and pool, states (played by the host's ZombieBrain or the test), spawning.
 public class ZombieTests : World
 {
     static RespawnManager Rm => RespawnManager.GetInstance();
@@ -44,7 +44,7 @@ public class ZombieTests : World
     static string State(AI_Agent_Enemy z) { return new[] { "Idle", "Chase", "Attack", "Crawl", "Wander", "Eat" }.FirstOrDefault(s => z.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(s)); }
 
     [Fact]
-    public void G7_auto_fire_shoots_a_zombie_in_front_in_the_head()
+    public void Auto_fire_shoots_a_zombie_in_front_in_the_head()
     {
         Level();
         var z = Spawn(new Vector3(-2, -0.6f, 14));
@@ -55,7 +55,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G7_zones_multiply_damage_blow_off_parts_and_pass_hits_on()
+    public void Zones_multiply_damage_blow_off_parts_and_pass_hits_on()
     {
         Level();
         var z = Spawn(new Vector3(-2, 0, -4));
@@ -94,7 +94,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G8_a_killed_zombie_counts_once_burns_out_and_comes_back_whole()
+    public void A_killed_zombie_counts_once_burns_out_and_comes_back_whole()
     {
         Level();
         var z = Spawn(new Vector3(-2, 0, -4));
@@ -123,7 +123,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G8_pool_strips_the_ragdoll_and_a_death_cut_short_by_a_level_change_heals()
+    public void Pool_strips_the_ragdoll_and_a_death_cut_short_by_a_level_change_heals()
     {
         Level();
         // the prefab's joints link to the parent's body; the pool keeps only the knee bodies
@@ -146,7 +146,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G9_a_zombie_hears_the_player_behind_chases_and_bites()
+    public void A_zombie_hears_the_player_behind_chases_and_bites()
     {
         Level();
         var z = Spawn(new Vector3(-2, 0, 4.5f));
@@ -158,7 +158,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G9_detector_sees_within_its_field_of_view_unless_an_untagged_wall_blocks()
+    public void Detector_sees_within_its_field_of_view_unless_an_untagged_wall_blocks()
     {
         Level();
         var z = Spawn(new Vector3(-2, 0, -2));
@@ -183,7 +183,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G9_attack_bites_in_range_runs_after_a_far_target_and_drops_a_lost_one()
+    public void Attack_bites_in_range_runs_after_a_far_target_and_drops_a_lost_one()
     {
         Level();
         var z = Spawn(new Vector3(-2, 0, 6));
@@ -216,7 +216,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public async Task G9_patrol_visits_the_waypoints_in_turn()
+    public async Task Patrol_visits_the_waypoints_in_turn()
     {
         Level();
         Rm.StopSpawn();
@@ -245,7 +245,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G9_baits_lure_an_idle_zombie_to_eat_and_a_legless_one_crawls_and_bleeds()
+    public void Baits_lure_an_idle_zombie_to_eat_and_a_legless_one_crawls_and_bleeds()
     {
         Level();
         var z = Spawn(new Vector3(20, 0, -30));
@@ -295,7 +295,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G9_hit_hive_mind_die_timer_and_sound_states()
+    public void Hit_hive_mind_die_timer_and_sound_states()
     {
         Level();
         var z = Spawn(new Vector3(20, 0, -30));
@@ -326,7 +326,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G10_the_level_spawns_its_point_types_within_their_limits()
+    public void The_level_spawns_its_point_types_within_their_limits()
     {
         StartLevel(0);
         Input("tap BriefingOK");
@@ -339,7 +339,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G10_points_in_plain_view_stay_empty_until_hidden_again()
+    public void Points_in_plain_view_stay_empty_until_hidden_again()
     {
         StartLevel(0);
         var walls = Enumerable.Range(0, 4).Select(i => Named("Wall" + i).transform).ToArray();
@@ -355,7 +355,7 @@ public class ZombieTests : World
     }
 
     [Fact]
-    public void G10_spawn_by_type_at_start_arena_on_off_and_all_back()
+    public void Spawn_by_type_at_start_arena_on_off_and_all_back()
     {
         StartLevel(0);
         Rm.StopSpawn();
