@@ -3,7 +3,7 @@
  */
 using UnityEngine;
 
-namespace weldatix.qhierarchy.example
+namespace qtools.qhierarchy.example
 {
     public class ExampleMonoBehaviourScript : MonoBehaviour
     {
