@@ -33,11 +33,11 @@ public abstract class AI_Agent : MonoBehaviour
         }
     }
 
-    [HeaderAttribute("Arena")]
+    [Header("Arena")]
     public bool ArenaMode;
 
     [HideInInspector]
-    public AI_Agent.FOV[] FieldsOfView;
+    public FOV[] FieldsOfView;
 
     [HideInInspector]
     public float AttackRange;

@@ -16,8 +16,8 @@ public class AI_Detector : StateMachineBehaviour
 	private Vector3 forward;
 	private Vector3 Origin;
 
-	private int pass;
-	private float Distance;
+	private int targetIndex;
+	private float sqrDistance;
 	private RaycastHit hit;
 
 	public bool DetectFOV = true;
@@ -25,8 +25,8 @@ public class AI_Detector : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
 	}
 
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -40,25 +40,25 @@ public class AI_Detector : StateMachineBehaviour
 
 		Check(ref animator);
 
-		pass++;
+		targetIndex++;
 	}
 
 	private void Check(ref Animator animator)
 	{
 		for (int a = 0; a < aiAgent.FieldsOfView.Length; a++)
 		{
-			Distance = Vector3.SqrMagnitude(TargetPosition - AgentPosition);
-			if (Distance < aiAgent.FieldsOfView[a].Distance * aiAgent.FieldsOfView[a].Distance)
+			sqrDistance = Vector3.SqrMagnitude(TargetPosition - AgentPosition);
+			if (sqrDistance < aiAgent.FieldsOfView[a].Distance * aiAgent.FieldsOfView[a].Distance)
 			{
 				if (aiAgent.FieldsOfView[a].isHear && DetectHear) { Found(ref animator); }
 
 				if (!aiAgent.FieldsOfView[a].isHear && DetectFOV)
 				{
-					float b = Mathf.Abs(Quaternion.FromToRotation(forward, TargetPosition - AgentPosition).eulerAngles.y);
+					float angleToTarget = Mathf.Abs(Quaternion.FromToRotation(forward, TargetPosition - AgentPosition).eulerAngles.y);
 
-					float c = aiAgent.FieldsOfView[a].Angle / 2f;
+					float halfAngle = aiAgent.FieldsOfView[a].Angle / 2f;
 
-					if (b < c || b > 360f - c)
+					if (angleToTarget < halfAngle || angleToTarget > 360f - halfAngle)
 					{
 						Found(ref animator);
 					}
@@ -80,16 +80,16 @@ public class AI_Detector : StateMachineBehaviour
 		}
 	}
 
-	private void GetTargetFromArray(ref System.Collections.Generic.List<GameObject> Array)
+	private void GetTargetFromArray(ref System.Collections.Generic.List<GameObject> targets)
 	{
-		if (pass >= Array.Count)
+		if (targetIndex >= targets.Count)
 		{
-			pass = 0;
+			targetIndex = 0;
 		}
 
-		if (Array.Count > 0)
+		if (targets.Count > 0)
 		{
-			TargetPosition = Array[pass].transform.position;
+			TargetPosition = targets[targetIndex].transform.position;
 		}
 	}
 
@@ -113,14 +113,14 @@ public class AI_Detector : StateMachineBehaviour
 			animator.SetTrigger("Run");
 			animator.SetBool("FoundTarget", true);
 
-			if (aiAgent.AIType == AI_Agent._AI_Type.Neutral_AI && RespawnManager.GetInstance().AIEnemies.Count > pass)
+			if (aiAgent.AIType == AI_Agent._AI_Type.Neutral_AI && RespawnManager.GetInstance().AIEnemies.Count > targetIndex)
 			{
-				aiAgent.CurrentTarget = RespawnManager.GetInstance().AIEnemies[pass];
+				aiAgent.CurrentTarget = RespawnManager.GetInstance().AIEnemies[targetIndex];
 			}
 
-			if (aiAgent.AIType == AI_Agent._AI_Type.Enemy_AI && RespawnManager.GetInstance().AITargets.Count > pass)
+			if (aiAgent.AIType == AI_Agent._AI_Type.Enemy_AI && RespawnManager.GetInstance().AITargets.Count > targetIndex)
 			{
-				aiAgent.CurrentTarget = RespawnManager.GetInstance().AITargets[pass];
+				aiAgent.CurrentTarget = RespawnManager.GetInstance().AITargets[targetIndex];
 			}
 		}
 	}

@@ -15,8 +15,8 @@ public class AI_GoToTarget : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
 
 		aiAgent.OnTargetChanged += SetTarget;
 		SetTarget();
@@ -33,8 +33,7 @@ public class AI_GoToTarget : StateMachineBehaviour
 		{
 			if (Physics.Raycast(aiAgent.transform.position + Vector3.up, Target.transform.position - (aiAgent.transform.position + Vector3.up), out hit, 2f))
 			{
-				if (!hit.collider.CompareTag("Untagged") && !hit.collider.CompareTag("Enemy")) { }
-				else { return; }
+				if (hit.collider.CompareTag("Untagged") || hit.collider.CompareTag("Enemy")) { return; }
 				animator.SetTrigger("Attack");
 			}
 		}

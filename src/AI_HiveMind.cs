@@ -13,8 +13,8 @@ public class AI_HiveMind : StateMachineBehaviour
 
 	public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
-		PlayerAgent = PlayerAgent ?? ( PlayerAgent = Camera.main.GetComponent<Agent_Human>());
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
+		PlayerAgent = PlayerAgent ?? Camera.main.GetComponent<Agent_Human>();
 
 		aiAgent.CurrentTarget = Camera.main.gameObject;
 		animator.SetBool("FoundTarget", true);

@@ -14,9 +14,9 @@ public class AI_Init : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
-		ragdoll = ragdoll ?? (ragdoll = animator.gameObject.GetComponent<Ragdoll>());
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
+		ragdoll = ragdoll ?? animator.gameObject.GetComponent<Ragdoll>();
 
 		ragdoll.isRagdoll = false;
 

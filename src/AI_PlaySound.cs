@@ -16,7 +16,7 @@ public class AI_PlaySound : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		audio = audio ?? (audio = animator.GetComponent<AudioPlayer>());
+		audio = audio ?? animator.GetComponent<AudioPlayer>();
 
 		if (isKey) { audio.PlaySoundRandomFiltered(SoundName); }
 		else

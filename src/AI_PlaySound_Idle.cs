@@ -24,7 +24,7 @@ public class AI_PlaySound_Idle : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		audio = audio ?? (audio = animator.GetComponent<AudioPlayer>());
+		audio = audio ?? animator.GetComponent<AudioPlayer>();
 
 		_timer = Random.Range(Mathf.Min(mintimer, maxtimer), Mathf.Max(mintimer, maxtimer));
 		isTimer = true;

@@ -14,7 +14,7 @@ public class AI_SetSpeed : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
 		agent.speed = speed;
 
 		if (speed > 1f)

@@ -10,9 +10,9 @@ public class AI_Take_Damage : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
-		anim = anim ?? (anim = animator);
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
+		anim = anim ?? animator;
 
 		Healthcache = aiAgent.Health;
 		aiAgent.OnHealthChanged += TakeDamage;

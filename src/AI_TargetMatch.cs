@@ -26,8 +26,8 @@ public class AI_TargetMatch : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
 
 		Target = aiAgent.EatTarget;
 		if (Target != null && agent.enabled && agent.isOnNavMesh) { agent.SetDestination(Target.transform.position); }

@@ -11,7 +11,7 @@ public class AI_Wander : StateMachineBehaviour
 	private NavMeshAgent agent;
 	private AI_Agent aiAgent;
 
-	private int iterator;
+	private int waypointIndex;
 	private float t;
 
 	private Transform WanderTarget;
@@ -26,8 +26,8 @@ public class AI_Wander : StateMachineBehaviour
 
 	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		agent = agent ?? (agent = animator.gameObject.GetComponent<NavMeshAgent>());
-		aiAgent = aiAgent ?? (aiAgent = animator.gameObject.GetComponent<AI_Agent>());
+		agent = agent ?? animator.gameObject.GetComponent<NavMeshAgent>();
+		aiAgent = aiAgent ?? animator.gameObject.GetComponent<AI_Agent>();
 
 		Wander();
 	}
@@ -40,23 +40,23 @@ public class AI_Wander : StateMachineBehaviour
 
 		if(aiAgent.Waypoints == null || aiAgent.Waypoints.Count == 0)
 		{
-			Vector3 destination = new Vector3(
+			Vector3 offset = new Vector3(
 				Random.Range(-aiAgent.WanderRange, aiAgent.WanderRange),
 				0f,
 				Random.Range(-aiAgent.WanderRange, aiAgent.WanderRange)
 			);
 			if (agent.enabled && agent.isOnNavMesh)
 			{
-				agent.SetDestination(agent.gameObject.transform.position + destination);		
+				agent.SetDestination(agent.gameObject.transform.position + offset);		
 			}		
 		}
 		else
 		{
-			if(aiAgent.Patrol && iterator >= aiAgent.Waypoints.Count) { iterator = 0; }
+			if(aiAgent.Patrol && waypointIndex >= aiAgent.Waypoints.Count) { waypointIndex = 0; }
 
 			while(WanderTarget == null || (WanderTarget == LastTarget && aiAgent.Waypoints.Count > 1))
 			{ 
-				WanderTarget = aiAgent.Waypoints[aiAgent.Patrol ? iterator : Utils.RandomRange(0, aiAgent.Waypoints.Count - 1)];
+				WanderTarget = aiAgent.Waypoints[aiAgent.Patrol ? waypointIndex : Utils.RandomRange(0, aiAgent.Waypoints.Count - 1)];
 			}
 
 			LastTarget = WanderTarget;
@@ -101,7 +101,7 @@ public class AI_Wander : StateMachineBehaviour
 					t = 0f;
 					arrived = false;
 					alreadywander = false;
-					if(aiAgent.Patrol) { iterator++; }
+					if(aiAgent.Patrol) { waypointIndex++; }
 
 					animator.SetTrigger(Trigger);
 				}
