@@ -50,7 +50,7 @@ public class Agent_Human : AI_Agent {
 	Rigidbody rigid;
 	CharacterController controller;
 
-	RaycastHit CheckFire;
+	RaycastHit autoFireHit;
 
 	Action<int> OnAmmoPickup;
 
@@ -234,8 +234,8 @@ public class Agent_Human : AI_Agent {
 
 	void AutoFire () {
 		if (PlayerDataManager.AutoFire) {
-			if (Physics.Raycast (gameObject.transform.position, gameObject.transform.forward, out CheckFire, CurrentWeapon.MaxRange)) {
-				if (CheckFire.collider.gameObject.layer == EnemyLayer) {
+			if (Physics.Raycast (gameObject.transform.position, gameObject.transform.forward, out autoFireHit, CurrentWeapon.MaxRange)) {
+				if (autoFireHit.collider.gameObject.layer == EnemyLayer) {
 					StartFire ();
 				} else {
 					EndFire ();
@@ -499,7 +499,7 @@ public class Agent_Human : AI_Agent {
 
 	void AmmoChanged () {
 
-		Ammo.text = (int)CurrentWeapon.CollectableClipID == 0 ? "∞" : CurrentWeapon.Ammo.ToString ();
+		Ammo.text = CurrentWeapon.CollectableClipID == Weapon.AmmoType.None ? "∞" : CurrentWeapon.Ammo.ToString ();
 	}
 
 	void CollectAmmo (int id) {

@@ -69,7 +69,7 @@ public class AllGoodsLoader : MonoBehaviour {
             GameObject this3D = currentWeapon.Root3D;
 
 			/* Shop item cell */ {
-				GameObject go = Instantiate(Template) as GameObject;
+				GameObject go = Instantiate(Template);
 				go.transform.SetParent(transform);
 				go.transform.localScale = Vector3.one;
 
@@ -96,7 +96,7 @@ public class AllGoodsLoader : MonoBehaviour {
             }
 
 			/* 3D Model on scene */ {
-                GameObject go = Instantiate(currentWeapon.Root3D) as GameObject;
+                GameObject go = Instantiate(currentWeapon.Root3D);
                 currentWeapon.weapon = go.GetComponent<Weapon>();
 				go.GetComponent<Weapon>().enabled = false;
 				go.transform.position = Vector3.zero;

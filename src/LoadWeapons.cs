@@ -10,50 +10,50 @@ public class LoadWeapons : Singleton<LoadWeapons>
         Object[] Weapons = Resources.LoadAll("Weapons");
         Debug.Log(d+"Loaded "+Weapons.Length+" weapons");
         string str = string.Empty;
-        foreach(Object go in Weapons)
+        foreach(Object weapon in Weapons)
         {
-            str += go.name+"\n";
+            str += weapon.name+"\n";
         }
         Debug.Log(d+"Loaded weapons:\n"+str);
         
         // Activate Default weapons on top
-        Weapon _fire = GetLightWeapon();
-        Weapon _laser = GetHeavyWeapon();
-        Weapon _medkit = GetWeapon("defaultMedkit");
-        Weapon _grenades = GetWeapon("defaultGrenade");
+        Weapon lightWeapon = GetLightWeapon();
+        Weapon heavyWeapon = GetHeavyWeapon();
+        Weapon medkit = GetWeapon("defaultMedkit");
+        Weapon grenades = GetWeapon("defaultGrenade");
         
         // Clone weapons
-        GameObject pistol_go = (GameObject)GameObject.Instantiate(_fire.gameObject);
-        GameObject rifle_go = (GameObject)GameObject.Instantiate(_laser.gameObject);
-        GameObject medkit_go = (GameObject)GameObject.Instantiate(_medkit.gameObject);
-        GameObject grenades_go = (GameObject)GameObject.Instantiate(_grenades.gameObject);
-        _fire = pistol_go.GetComponent<Weapon>();
-        _laser = rifle_go.GetComponent<Weapon>();
-        _medkit = medkit_go.GetComponent<Weapon>();
-        _grenades = grenades_go.GetComponent<Weapon>();
+        GameObject lightWeapon_go = GameObject.Instantiate(lightWeapon.gameObject);
+        GameObject heavyWeapon_go = GameObject.Instantiate(heavyWeapon.gameObject);
+        GameObject medkit_go = GameObject.Instantiate(medkit.gameObject);
+        GameObject grenades_go = GameObject.Instantiate(grenades.gameObject);
+        lightWeapon = lightWeapon_go.GetComponent<Weapon>();
+        heavyWeapon = heavyWeapon_go.GetComponent<Weapon>();
+        medkit = medkit_go.GetComponent<Weapon>();
+        grenades = grenades_go.GetComponent<Weapon>();
 
         // Binding weapons
-        pistol_go.transform.parent = Camera.main.transform;
-        pistol_go.transform.localPosition = -(_fire.Pivot.position-pistol_go.transform.position);
-        pistol_go.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        lightWeapon_go.transform.parent = Camera.main.transform;
+        lightWeapon_go.transform.localPosition = -(lightWeapon.Pivot.position-lightWeapon_go.transform.position);
+        lightWeapon_go.transform.localRotation = Quaternion.Euler(Vector3.zero);
         
-        rifle_go.transform.parent = Camera.main.transform;
-        rifle_go.transform.localPosition = -(_laser.Pivot.position-rifle_go.transform.position);
-        rifle_go.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        heavyWeapon_go.transform.parent = Camera.main.transform;
+        heavyWeapon_go.transform.localPosition = -(heavyWeapon.Pivot.position-heavyWeapon_go.transform.position);
+        heavyWeapon_go.transform.localRotation = Quaternion.Euler(Vector3.zero);
 
         medkit_go.transform.parent = Camera.main.transform;
         medkit_go.transform.localPosition = Vector3.zero;
         medkit_go.transform.localRotation = Quaternion.Euler(Vector3.zero);
 
         grenades_go.transform.parent = Camera.main.transform;
-        grenades_go.transform.localPosition = -(_grenades.Pivot.position+Vector3.forward * 0.3f-grenades_go.transform.position);
+        grenades_go.transform.localPosition = -(grenades.Pivot.position+Vector3.forward * 0.3f-grenades_go.transform.position);
         grenades_go.transform.localRotation = Quaternion.Euler(Vector3.zero);
 
         Weapon[] w = new Weapon[4];
-        w[0] = _fire;
-        w[1] = _laser;
-        w[2] = _medkit;
-        w[3] = _grenades;
+        w[0] = lightWeapon;
+        w[1] = heavyWeapon;
+        w[2] = medkit;
+        w[3] = grenades;
         
 
         return w;

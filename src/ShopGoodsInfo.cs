@@ -163,23 +163,22 @@ public class ShopGoodsInfo : MonoBehaviour {
         BuySight.SetActive(false);
         Sights.gameObject.SetActive(CurrentItem.Sights.Count > 0);
         if (CurrentItem.Sights.Count == 0) return 0;
-        foreach (Weapon.Sight a in CurrentItem.Sights) {
-            Weapon.Sight sight = a;
+        foreach (Weapon.Sight sight in CurrentItem.Sights) {
 			if (sight.Type == Weapon.SightType.none) {
 				SightsName.Add("no scope");
-				SightsValues.Add(((int)sight.Type));
+				SightsValues.Add((int)sight.Type);
 				SightsSprites.Add(DefaultBlack);
 			} else if (sight.Type == Weapon.SightType.optical) {
 				SightsName.Add("Optical");
-				SightsValues.Add(((int)sight.Type));
+				SightsValues.Add((int)sight.Type);
 				SightsSprites.Add(DefaultOptical);
 			} else if (sight.Type == Weapon.SightType.iron) {
 				SightsName.Add("Iron");
-				SightsValues.Add(((int)sight.Type));
+				SightsValues.Add((int)sight.Type);
 				SightsSprites.Add(DefaultIron);
 			} else if (Singleton<ShopManager>.GetInstance().CheckIAP("scope_" + sight.Type)) {
                 SightsName.Add(sight.Type.ToString());
-                SightsValues.Add(((int)sight.Type));
+                SightsValues.Add((int)sight.Type);
                 AllGoodsLoader.ShopItem result = FindObjectOfType<AllGoodsLoader>().Goods.Find((AllGoodsLoader.ShopItem query) => { return query.SKU == ("scope_" + sight.Type); });
                 SightsSprites.Add(result == null ? DefaultBlack : result.Icon2D);
             }
@@ -191,9 +190,9 @@ public class ShopGoodsInfo : MonoBehaviour {
 
     public void LoadInfo(string SKU) {
         currentSKU = SKU;
-		AllGoodsLoader que = FindObjectOfType<AllGoodsLoader>();
-		que.Refresh(SKU);
-		foreach (AllGoodsLoader.ShopItem current in que.Goods) {
+		AllGoodsLoader goodsLoader = FindObjectOfType<AllGoodsLoader>();
+		goodsLoader.Refresh(SKU);
+		foreach (AllGoodsLoader.ShopItem current in goodsLoader.Goods) {
 			if (current.SKU == SKU) {
 				CurrentItem = current.weapon;
 				current.Root3D.SetActive(true);

@@ -751,7 +751,7 @@ public abstract class Weapon : MonoBehaviour
             this.Weight = this.Weight + 0.3f;
             this.FireRate = this.FireRate * 0.65f;
 
-            this.ShotSound = new AudioClip[] { (AudioClip)Resources.Load<AudioClip>("Silencer") };
+            this.ShotSound = new AudioClip[] { Resources.Load<AudioClip>("Silencer") };
             this.MuzzlePivot.localPosition += new Vector3(-0.5f, 0, 0);
         }
 

@@ -50,7 +50,7 @@ public class WeaponBrust : Weapon {
         }
 
         if (Hited)
-            StatisticsManager.GetInstance().Hits = StatisticsManager.GetInstance().Hits + 1;
+            StatisticsManager.GetInstance().Hits++;
     }
 
     protected override void LoadAmmoIntoClip(int count,int AmmoDecrement)
@@ -86,7 +86,7 @@ public class WeaponBrust : Weapon {
 
         AnimatorChange("Fire");
         Clip--;
-        StatisticsManager.GetInstance().Shots = StatisticsManager.GetInstance().Shots + 1;
+        StatisticsManager.GetInstance().Shots++;
     }
 
 

@@ -67,7 +67,7 @@ public class WeaponGrenade : Weapon {
         
 
         Clip--;
-        StatisticsManager.GetInstance().Shots=StatisticsManager.GetInstance().Shots+1;
+        StatisticsManager.GetInstance().Shots++;
     }
 
 	//Calling in Animation events

@@ -64,7 +64,7 @@ public class WeaponPistol : Weapon{
 	public void ReloadDone(){
 		// When CollectableClipID is zero the clip is refilled to ClipSize without taking anything
 		// from Ammo.
-		if(CollectableClipID==0){
+		if(CollectableClipID==AmmoType.None){
 			LoadAmmoIntoClip(ClipSize, 0);
 		}else if(Ammo >= ClipSize){
 			LoadAmmoIntoClip(ClipSize, ClipSize);

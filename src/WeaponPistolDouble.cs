@@ -80,7 +80,7 @@ public class WeaponPistolDouble : Weapon{
 	}
 	
 	public void ReloadDone(){
-		if(CollectableClipID==0){
+		if(CollectableClipID==AmmoType.None){
 			LoadAmmoIntoClip(ClipSize, 0);
 		}else if(Ammo >= ClipSize){
 			LoadAmmoIntoClip(ClipSize, ClipSize);

@@ -60,7 +60,7 @@ public class WeaponRifle : Weapon{
 	}
 	
 	public void ReloadDone(){
-		if(CollectableClipID==0){
+		if(CollectableClipID==AmmoType.None){
 			// No Ammo is spent on this path.
 			LoadAmmoIntoClip(ClipSize, 0);
 		}else if(Ammo >= ClipSize){

@@ -60,7 +60,7 @@ public class WeaponSniperRifle : Weapon {
 	}
 	
 	public void ReloadDone(){
-		if(CollectableClipID==0){
+		if(CollectableClipID==AmmoType.None){
 			LoadAmmoIntoClip(ClipSize, 0);
 		}else if(Ammo >= ClipSize){
 			LoadAmmoIntoClip(ClipSize, ClipSize);

@@ -78,7 +78,7 @@ public class WeaponSubMashineGun : Weapon{
 	}
 	
 	public void ReloadDone(){
-		if(CollectableClipID==0){
+		if(CollectableClipID==AmmoType.None){
 			LoadAmmoIntoClip(ClipSize, 0);
 		}else if(Ammo >= ClipSize){
 			// With at least ClipSize rounds in Ammo, a full clip's worth is offered, and
