@@ -52,45 +52,45 @@ public class ByteDataParser
         Init();
         for (int i = 0; i < DigitsList.Count; i++)
         {
-            int R = GetRegister(ByteData, i + 1);
+            int digit = GetRegister(ByteData, i + 1);
 
             List<int> arr = new List<int>(DigitsList[i]);
-            if (!arr.Contains(R))
+            if (!arr.Contains(digit))
             {
                 Debug.Log("Digit " + (i + 1) + " Parse error");
                 return null;
             }
         }
-            BData parsebytedata = new BData();
+            BData data = new BData();
 
 
             switch(GetRegister(ByteData, 4))
             {
             case 1:
-                parsebytedata.GameType = BData._GameType.SurvivialByTime;
+                data.GameType = BData._GameType.SurvivialByTime;
                 break;
             case 2:
-                    parsebytedata.GameType = BData._GameType.FragGoal;
+                    data.GameType = BData._GameType.FragGoal;
                 break;
             case 3:
-                    parsebytedata.GameType = BData._GameType.SurvivalEndless;
+                    data.GameType = BData._GameType.SurvivalEndless;
                 break;
             case 4:
-                    parsebytedata.GameType = BData._GameType.Story;
+                    data.GameType = BData._GameType.Story;
                     break;
                 default:
                     return null;
             }
 
-            parsebytedata.FragGoal = GetRegister(ByteData, 3) * 10;
-            parsebytedata.TimeGoal = GetRegister(ByteData, 3);
+            data.FragGoal = GetRegister(ByteData, 3) * 10;
+            data.TimeGoal = GetRegister(ByteData, 3);
 
-            parsebytedata.SpawnPoint = GetRegister(ByteData, 2);
+            data.SpawnPoint = GetRegister(ByteData, 2);
 
-            parsebytedata.LockedByDefault = GetRegister(ByteData, 1) == 1;
-            parsebytedata.LockedForewer = GetRegister(ByteData, 1) == 2;
+            data.LockedByDefault = GetRegister(ByteData, 1) == 1;
+            data.LockedForewer = GetRegister(ByteData, 1) == 2;
 
-            return parsebytedata;
+            return data;
 
        
 
@@ -100,18 +100,14 @@ public class ByteDataParser
 
     static int GetRegister(int ByteData, int register)
     {
-        int result = -1;
-
-        int clamp = 1;
+        int placeValue = 1;
 
         for (int i = 1; i < register; i++)
         {
-            clamp *= 10;
+            placeValue *= 10;
         }
 
-        result = (ByteData / (clamp)) % 10;
-
-        return result;
+        return (ByteData / placeValue) % 10;
     }
 
     public static string Decode(string code)
@@ -123,41 +119,41 @@ public class ByteDataParser
 
         if (Data == null) return "Parse error";
 
-        string V= string.Empty;
+        string text= string.Empty;
 
-        V += (Data.GameType == BData._GameType.FragGoal) ? "Kill " + Data.FragGoal + " zombies " : string.Empty;
-        V += (Data.GameType == BData._GameType.SurvivialByTime) ? "Survive " + Data.TimeGoal + " minutes " : string.Empty;
-        V += (Data.GameType == BData._GameType.SurvivalEndless) ? "Survive " : string.Empty;
-        V += (Data.GameType == BData._GameType.Story) ? "Story " : string.Empty;
+        text += (Data.GameType == BData._GameType.FragGoal) ? "Kill " + Data.FragGoal + " zombies " : string.Empty;
+        text += (Data.GameType == BData._GameType.SurvivialByTime) ? "Survive " + Data.TimeGoal + " minutes " : string.Empty;
+        text += (Data.GameType == BData._GameType.SurvivalEndless) ? "Survive " : string.Empty;
+        text += (Data.GameType == BData._GameType.Story) ? "Story " : string.Empty;
 
-        V += "at spawn point № " + Data.SpawnPoint + ". ";
+        text += "at spawn point № " + Data.SpawnPoint + ". ";
 
-        V += (Data.LockedByDefault || Data.LockedForewer) ? "Level is Locked" : "Level is unlocked";
+        text += (Data.LockedByDefault || Data.LockedForewer) ? "Level is Locked" : "Level is unlocked";
 
-        return V;
+        return text;
     }
 
     public static int CreateRandomLevel(int clamp = 9999)
     {
-        int Res = 0;
-        int base_clamp = 1;
+        int level = 0;
+        int placeValue = 1;
 
         Init();
 
         for (int i = 0; i < DigitsList.Count; i++)
         {
-            int R = GetRandomDigit(DigitsList[i]);
+            int digit = GetRandomDigit(DigitsList[i]);
 
-            int C = GetRegister(clamp, i + 1);
+            int maxDigit = GetRegister(clamp, i + 1);
 
-            Res += (R > C) ? C * base_clamp : R * base_clamp;
-            base_clamp *= 10;
+            level += (digit > maxDigit) ? maxDigit * placeValue : digit * placeValue;
+            placeValue *= 10;
 
         }
 
 
 
-        return Res;
+        return level;
     }
 
     static int GetRandomDigit(int[] array)

@@ -173,15 +173,15 @@ public class CharacterMoveAndLook : MonoBehaviour
 
             Values.Add(new Vector2(AimX * XScale * Sensitivity, AimY * YScale * Sensitivity));
             returnvalue = new Vector2();
-            int rithmetic = 0;
+            int weightSum = 0;
 
             for (int i = 0; i < Values.Count; i++)
             {
                 returnvalue += Values[i] * (i + 1);
-                rithmetic += i + 1;
+                weightSum += i + 1;
             }
 
-            returnvalue /= rithmetic;
+            returnvalue /= weightSum;
 
         }
         else

@@ -7,13 +7,13 @@ public class HandBobbing : MonoBehaviour
 
     Vector3 position;
     float timer;
-    float timer2;
+    float settleTimer;
 
     void Update()
     {
         if (Mathf.Abs(InputAxisWrapper.GetAxis("Horizontal")) > Mathf.Epsilon || Mathf.Abs(InputAxisWrapper.GetAxis("Vertical")) > Mathf.Epsilon)
         {
-            timer2 = 0;
+            settleTimer = 0;
 
             timer += Time.deltaTime;
 
@@ -21,10 +21,10 @@ public class HandBobbing : MonoBehaviour
         }
         else
         {
-            if (timer2 < 1)
+            if (settleTimer < 1)
             {
-                timer2 += Time.deltaTime * (Frequency / 2);
-                transform.localPosition = Vector3.Lerp(transform.localPosition, Vector3.zero, timer2);
+                settleTimer += Time.deltaTime * (Frequency / 2);
+                transform.localPosition = Vector3.Lerp(transform.localPosition, Vector3.zero, settleTimer);
             }
         }
     }

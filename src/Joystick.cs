@@ -72,7 +72,7 @@ public class Joystick : MonoBehaviour,   IPointerDownHandler, IPointerUpHandler,
         InputAxisWrapper.LeftTouch |= ControllerType == _ControllerType.Movement;
         InputAxisWrapper.RightTouch |= ControllerType == _ControllerType.View;
 
-        Touch_Position = new Vector2(eventData.position.x, eventData.position.y);
+        Touch_Position = eventData.position;
 
         if (ShowPointer)
         {
@@ -80,8 +80,7 @@ public class Joystick : MonoBehaviour,   IPointerDownHandler, IPointerUpHandler,
         }
      
 
-        Vector2 control = GetJoystickOffset(eventData);
-        JoystickLocalPosition = control;
+        JoystickLocalPosition = GetJoystickOffset(eventData);
 
         if (OnStartJoystickMovement != null)
             OnStartJoystickMovement(this, Coordinates);
@@ -97,8 +96,7 @@ public class Joystick : MonoBehaviour,   IPointerDownHandler, IPointerUpHandler,
     {
         if (!InputAxisWrapper.DisableKeyboardInput && ControllerType == _ControllerType.Movement) { return; }
 
-        Vector2 control = GetJoystickOffset(eventData);
-        JoystickLocalPosition = control;
+        JoystickLocalPosition = GetJoystickOffset(eventData);
       
 
         if (OnJoystickMovement != null)
@@ -127,8 +125,8 @@ public class Joystick : MonoBehaviour,   IPointerDownHandler, IPointerUpHandler,
     {
         if (!InputAxisWrapper.DisableKeyboardInput && ControllerType == _ControllerType.Movement) { return; }
 
-        InputAxisWrapper.LeftTouch &= !(ControllerType == _ControllerType.Movement);
-        InputAxisWrapper.RightTouch &= !(ControllerType == _ControllerType.View);
+        InputAxisWrapper.LeftTouch &= ControllerType != _ControllerType.Movement;
+        InputAxisWrapper.RightTouch &= ControllerType != _ControllerType.View;
 
         JoystickLocalPosition = Vector2.zero;
       
@@ -192,8 +190,7 @@ public class Joystick : MonoBehaviour,   IPointerDownHandler, IPointerUpHandler,
     Vector2 GetJoystickOffset(PointerEventData eventData)
     {
         Vector2 cursor = new Vector2(eventData.position.x * _resolutionCorrection.x, eventData.position.y * _resolutionCorrection.y);
-        Vector2 canvasSizePosition = cursor - Touch_Position;
-        Vector2 control = new Vector2(canvasSizePosition.x, canvasSizePosition.y);
+        Vector2 control = cursor - Touch_Position;
         if (control.sqrMagnitude > radius * radius && ControllerType == _ControllerType.Movement)
 		{
             control = control.normalized * radius;

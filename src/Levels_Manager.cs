@@ -67,14 +67,13 @@ public class Levels_Manager : Singleton<Levels_Manager>
     public void UnlockNextLevel()
     {
         int id = Mathf.Clamp(PlayerDataManager.CurrentLevel,0,Singleton<Levels_Manager>.GetInstance().Levels.Count-1);
-        Level NextLevel = Singleton<Levels_Manager>.GetInstance().Levels[id];
+        Level currentLevel = Singleton<Levels_Manager>.GetInstance().Levels[id];
         
-        string str = NextLevel.UnlockIDs;
-        string[] ids = str.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] ids = currentLevel.UnlockIDs.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         
         foreach(string s in ids)
         {
-            if(NextLevel.SceneName == Levels[Convert.ToInt32(s)].SceneName)
+            if(currentLevel.SceneName == Levels[Convert.ToInt32(s)].SceneName)
             {
                 Debug.Log("Levels has same name - unlock ID "+s);
                 PlayerDataManager.SetPrefs(s, 1);
@@ -87,10 +86,10 @@ public class Levels_Manager : Singleton<Levels_Manager>
         }
         
         
-        if(NextLevel.NextLevelId!=-1)
+        if(currentLevel.NextLevelId!=-1)
         {
             AutoLoad = true;
-            NextLevelID = NextLevel.NextLevelId;
+            NextLevelID = currentLevel.NextLevelId;
         }
     }
 }

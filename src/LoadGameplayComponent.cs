@@ -3,7 +3,7 @@ using System.Collections;
 
 public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent> {
 
-	AsyncOperation LoadLevel;
+	AsyncOperation loadOperation;
 	public bool isLoaded = false;
 
 	void Awake (){
@@ -12,12 +12,12 @@ public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent> {
 
 	IEnumerator Start () {
 
-		LoadLevel = Application.LoadLevelAdditiveAsync ("_MainGameplay");
+		loadOperation = Application.LoadLevelAdditiveAsync ("_MainGameplay");
 
 		float t = 0;
-		while (LoadLevel.isDone == false) {
+		while (loadOperation.isDone == false) {
 			t += Time.deltaTime;
-			PlayServices.GetInstance().ShowLoader("Loading...", true, Mathf.Clamp(LoadLevel.progress * .5f + t, 0f, 1f));
+			PlayServices.GetInstance().ShowLoader("Loading...", true, Mathf.Clamp(loadOperation.progress * .5f + t, 0f, 1f));
 			yield return null;
 		}
 		PlayServices.GetInstance().ShowLoader("Loading...", true, 1f);
@@ -32,8 +32,7 @@ public class LoadGameplayComponent : SingletonTemporary<LoadGameplayComponent> {
 		Player.rotation = transform.rotation;
 
 		EffectManager.GetInstance();
-		RespawnManager R = RespawnManager.GetInstance();
-		R.Init();
+		RespawnManager.GetInstance().Init();
 		isLoaded = true;
 		PlayServices.GetInstance().HideLoader();
         PlayServices.GetInstance().AnalyticsSendView((Levels_Manager.GetInstance().Levels[PlayerDataManager.CurrentLevel].isArena ? "Arena " : "Level")+Levels_Manager.GetInstance().Levels[PlayerDataManager.CurrentLevel].Name);

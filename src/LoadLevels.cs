@@ -27,10 +27,10 @@ public class LoadLevels : MonoBehaviour {
         for (int i = 0; i < Levels_Manager.GetInstance().Levels.Count; i++)
         {
 
-            Level L = Instantiate(l.gameObject).GetComponent<Level>();
-            L.gameObject.transform.SetParent(l.gameObject.transform.parent);
-            L.gameObject.transform.localScale = Vector3.one;
-            LevelsList.Add(L);
+            Level entry = Instantiate(l.gameObject).GetComponent<Level>();
+            entry.gameObject.transform.SetParent(l.gameObject.transform.parent);
+            entry.gameObject.transform.localScale = Vector3.one;
+            LevelsList.Add(entry);
 
         }}
 

@@ -43,11 +43,11 @@ public class MessageBox : SingletonTemporary<MessageBox> {
 
 	string LocalizeMessage (string message){
 		string result = string.Empty;
-		string[] array = message.Split(' ');
-		for (int z=0;z<array.Length;z++) {
+		string[] words = message.Split(' ');
+		for (int i=0;i<words.Length;i++) {
 			result += " ";
 			string translate;
-			result +=  LocalizationManager.TryGetTermTranslation (array[z], out translate) ? translate : array[z];
+			result +=  LocalizationManager.TryGetTermTranslation (words[i], out translate) ? translate : words[i];
 		}
 
 		return result+"!";

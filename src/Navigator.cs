@@ -21,9 +21,9 @@ public class Navigator : MonoBehaviour
                 Arrow.SetActive(true);
             }
 
-            Quaternion lookOnLook = Quaternion.LookRotation(ObjectiveManager.Target.position - transform.position);
+            Quaternion targetRotation = Quaternion.LookRotation(ObjectiveManager.Target.position - transform.position);
 
-             transform.rotation = Quaternion.Slerp(transform.rotation, lookOnLook, speed * Time.deltaTime);
+             transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, speed * Time.deltaTime);
         }
     }
 }

@@ -205,7 +205,7 @@ public class ObjectiveManager : MonoBehaviour {
                 slot.SlotWeapon.CollectableClipID = Weapon.AmmoType.None;
             }
 
-            HideAllObjects(GameObject.Find("Collectables").transform);            
+            DestroyAllChildren(GameObject.Find("Collectables").transform);            
 
             Singleton<RespawnManager>.GetInstance().ArenaOn();
         }
@@ -324,9 +324,9 @@ public class ObjectiveManager : MonoBehaviour {
 
     BData GenerateGoal(out int code)
     {
-        int goaltype = 100 * Mathf.Clamp((WaveCounter * 25 + 100) / 100, 1, 9);
+        int goalLimit = 100 * Mathf.Clamp((WaveCounter * 25 + 100) / 100, 1, 9);
 
-        int goal =  2000+goaltype + (Mathf.Clamp(StartPoints.Count, 0, 10) - 1) * 10;
+        int goal =  2000+goalLimit + (Mathf.Clamp(StartPoints.Count, 0, 10) - 1) * 10;
         code = ByteDataParser.CreateRandomLevel(goal);
         return ByteDataParser.ParseByteData(code);
     }
@@ -337,11 +337,11 @@ public class ObjectiveManager : MonoBehaviour {
     }
 
     void CheckTarget() {
-        float d;
+        float distance;
         if (Target != null)
         {
-            d = Vector3.Distance(PlayerTransform.position, Target.position);
-            Distance.text = ((int)d)+" m";
+            distance = Vector3.Distance(PlayerTransform.position, Target.position);
+            Distance.text = ((int)distance)+" m";
             if (Vector3.SqrMagnitude(PlayerTransform.position - Target.position) < Treshold*Treshold)
             {
                 TargetReach();
@@ -354,13 +354,13 @@ public class ObjectiveManager : MonoBehaviour {
         Distance.gameObject.transform.parent.gameObject.SetActive(Target != null && !hiddenTarget);
     }
 
-    void HideAllObjects(Transform root)
+    void DestroyAllChildren(Transform root)
     {
         foreach (Transform child in root)
         {
             if (child.childCount>0)
             {
-                HideAllObjects(child);
+                DestroyAllChildren(child);
             }
             
             Destroy(child.gameObject);

@@ -75,7 +75,7 @@ public class RankIcon : MonoBehaviour {
             GetLayout();
         }
 
-        layout.spacing = (int)Mathf.Clamp(-30 + (6 * roman), -20, -10);
+        layout.spacing = Mathf.Clamp(-30 + (6 * roman), -20, -10);
         int i = 0;
         for(int j = 0; j < gameObject.transform.childCount; j++) {
             GameObject go = transform.GetChild(j).gameObject;

@@ -91,7 +91,7 @@ public class RespawnManager : Singleton<RespawnManager>
         {
             for (int i = 0; i < e.Count; i++) 
             {
-                GameObject go = (GameObject)Instantiate(e.EnemyObject);
+                GameObject go = Instantiate(e.EnemyObject);
                 go.transform.localScale = go.transform.localScale * (BaseScale + Random.Range(-RandomScale, RandomScale));
                 go.transform.SetParent(this.gameObject.transform);
                 if(go.GetComponent<Ragdoll>()!=null)
@@ -106,12 +106,12 @@ public class RespawnManager : Singleton<RespawnManager>
             }
         }
         Utils.RemoveDuplicates<string>(ref EnemiesNames);
-        string str = string.Empty;
-        foreach(string _str in EnemiesNames)
+        string namesText = string.Empty;
+        foreach(string enemyName in EnemiesNames)
         {
-            str+=_str+"\n";
+            namesText+=enemyName+"\n";
         }
-        Debug.Log(d+"Loaded enemies:\n"+str);
+        Debug.Log(d+"Loaded enemies:\n"+namesText);
         Utils.Shuffle<GameObject>(ref EnemiesPool);
         Debug.Log(d+"Initialization done");
 
@@ -156,7 +156,7 @@ public class RespawnManager : Singleton<RespawnManager>
         while (true) 
         {
             CurrentActive = TotalPoolSize - EnemiesPool.Count;
-            if (EnemiesPool.Count > TotalPoolSize - max && Seed ())
+            if (EnemiesPool.Count > TotalPoolSize - max && PickSpawnPoint ())
             {
                 GetVectors ();
                 if (CheckPoint ())
@@ -187,7 +187,7 @@ public class RespawnManager : Singleton<RespawnManager>
         }
     }
     
-    bool Seed()
+    bool PickSpawnPoint()
     {
         if (RecentlyFailed.Count > 0) 
         {
@@ -440,18 +440,17 @@ public class RespawnManager : Singleton<RespawnManager>
     
     void SpawnAtPoint (Vector3 position, GameObject zombie)
     {
-        GameObject go = zombie;
-        if (go == null) 
+        if (zombie == null) 
         {
             Debug.Log(d+"No object to spawn");
             return;
         }
         
-        go.GetComponent<AI_Agent_Enemy>().ArenaMode = Arenamode;
-        go.transform.position = position;
-        go.transform.LookAt (Player.position);
-        go.SetActive (true);
-        EnemiesPool.Remove (go);
+        zombie.GetComponent<AI_Agent_Enemy>().ArenaMode = Arenamode;
+        zombie.transform.position = position;
+        zombie.transform.LookAt (Player.position);
+        zombie.SetActive (true);
+        EnemiesPool.Remove (zombie);
     }
 
     public void ArenaOn()

@@ -124,7 +124,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor> {
 			return;
 		} 
 		object value;
-		string cached = input;
+		string originalInput = input;
 		input = input.ToLower ();
 		switch (input.Split (',').Length) {
 		case 0:
@@ -138,7 +138,7 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor> {
 				return;
 			}
 			if (!regex.IsMatch (input)) {
-					LevelScript.Add (new ScriptEntry(method, cached));
+					LevelScript.Add (new ScriptEntry(method, originalInput));
 				return;
 			}
 				LevelScript.Add (new ScriptEntry(method, System.Convert.ToSingle (input, CultureInfo.InvariantCulture)));
@@ -157,24 +157,24 @@ public class ScriptEditor : SingletonTemporary<ScriptEditor> {
 	// Simple methods
 
 	void Kill(string ObjectName) {
-		AI_Agent a = GameObject.Find (ObjectName).GetComponent<AI_Agent>();
-		a.TakeDamage (a.Health);
-        Debug.Log(d +"Kill " + ObjectName + "</color>", a);
+		AI_Agent agent = GameObject.Find (ObjectName).GetComponent<AI_Agent>();
+		agent.TakeDamage (agent.Health);
+        Debug.Log(d +"Kill " + ObjectName + "</color>", agent);
         NextStep ();
 	}
 
 	void ShowObject(string ObjectName){
-        GameObject a = GameObject.Find(ObjectName);
-		a = a ?? GameObject.Find("_Interaction").transform.FindChild(ObjectName).gameObject;
-		a.SetActive (true);
-        Debug.Log(d +"Show " + ObjectName + "</color>", a);
+        GameObject target = GameObject.Find(ObjectName);
+		target = target ?? GameObject.Find("_Interaction").transform.FindChild(ObjectName).gameObject;
+		target.SetActive (true);
+        Debug.Log(d +"Show " + ObjectName + "</color>", target);
         NextStep ();
 	}
 	void HideObject(string ObjectName){
-        GameObject a = GameObject.Find(ObjectName);
-		a = a ?? GameObject.Find("_Interaction").transform.FindChild(ObjectName).gameObject;
-        a.SetActive(false);
-        Debug.Log(d +"Hide " + ObjectName + "</color>", a);
+        GameObject target = GameObject.Find(ObjectName);
+		target = target ?? GameObject.Find("_Interaction").transform.FindChild(ObjectName).gameObject;
+        target.SetActive(false);
+        Debug.Log(d +"Hide " + ObjectName + "</color>", target);
         NextStep ();
 	}
 

@@ -79,10 +79,10 @@ public class Statistic_Loader : MonoBehaviour {
         List<AudioMixerGroup> AudioGroups = new List<AudioMixerGroup>();
         AudioGroups.AddRange( Resources.FindObjectsOfTypeAll<AudioMixerGroup>());
 
-        AudioMixerGroup Gr = AudioGroups.Find(query => query.name == "Master");
+        AudioMixerGroup masterGroup = AudioGroups.Find(query => query.name == "Master");
 
 
-        Gr.audioMixer.SetFloat("Sounds", -80);
+        masterGroup.audioMixer.SetFloat("Sounds", -80);
     }
 
 	void UpdateUI () {
@@ -105,7 +105,7 @@ public class Statistic_Loader : MonoBehaviour {
     {
         if (full != 0)
         {
-            return (int)(((float) part / (float) full) * 100) + "%";
+            return (int)((part / (float) full) * 100) + "%";
         }
         else { return "0%"; }
     }

@@ -116,7 +116,7 @@ public class StatisticsManager : Singleton<StatisticsManager> {
 		LevelValues = new int[LevelsCount];
 		LevelValues [0] = 0;
 		LevelValues [1] = Level1XP;
-		// xp= xp0 * 2^lvl
+		// xp= Level1XP * 2^(lvl-1)
 		for (int x=2;x<LevelValues.Length;x++) LevelValues[x] = LevelValues[x-1]*2;
 	}
 	
