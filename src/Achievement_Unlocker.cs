@@ -55,9 +55,8 @@ public class Achievement_Unlocker : Singleton<Achievement_Unlocker>
 
 	private void LoadAchievements()
 	{
-		foreach (Enum _id in Enum.GetValues(typeof(AchievementList)))
+		foreach (AchievementList id in Enum.GetValues(typeof(AchievementList)))
 		{
-			AchievementList id = (AchievementList)(int)Enum.ToObject(typeof(AchievementList), _id);
 
 			System.Xml.XmlNode result = Singleton<PlayServices>.GetInstance().resources.Find(query => (query.Attributes["name"].Value.Contains(id.ToString())));
 
@@ -81,7 +80,7 @@ public class Achievement_Unlocker : Singleton<Achievement_Unlocker>
 	public void UnlockAchievement(AchievementList id, int value)
     {
 		if (value != 0) { Debug.Log(debugCharacter + "Try to increment" + id.ToString()); }
-		if (!(GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED)) { return; }
+		if (GooglePlayConnection.state != GPConnectionState.STATE_CONNECTED) { return; }
 
 		Achievement achieve = GetAchievement(id);
 

@@ -9,8 +9,8 @@ public class DamageRedirect : MonoBehaviour
         Receiver.SendMessage("TakeDamage", value, SendMessageOptions.DontRequireReceiver);
     }
 
-    void Explosion(Vector3 traget)
+    void Explosion(Vector3 position)
     {
-        Receiver.SendMessage("Explosion", traget, SendMessageOptions.DontRequireReceiver);
+        Receiver.SendMessage("Explosion", position, SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -46,21 +46,21 @@ public class EffectManager : Singleton<EffectManager>
 	private void Start()
 	{
 		var materials = new List<UnityEngine.Object>();
-		var prefs = new List<UnityEngine.Object>();
+		var prefabs = new List<UnityEngine.Object>();
 		materials.AddRange(Resources.LoadAll("PhysicsMaterials"));
 		Debug.Log(d + "Loaded " + materials.Count + " physics materials");
-		prefs.AddRange(Resources.LoadAll("Effects"));
-		Debug.Log(d + "Loaded " + prefs.Count + " effect prefabs");
+		prefabs.AddRange(Resources.LoadAll("Effects"));
+		Debug.Log(d + "Loaded " + prefabs.Count + " effect prefabs");
 
 		Effects.Clear();
 		foreach (var o in materials)
 		{
-			var pref = prefs.Find(query => query.name.Contains(o.name)) as GameObject;
-			if (pref == null)
+			var prefab = prefabs.Find(query => query.name.Contains(o.name)) as GameObject;
+			if (prefab == null)
 				continue;
-			var poolsize = Convert.ToInt32(pref.name.Split('_')[1]);
-			var scale = Convert.ToSingle(pref.name.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture);
-			Effects.Add(new EffectPooled(o as PhysicMaterial, pref, poolsize, scale));
+			var poolsize = Convert.ToInt32(prefab.name.Split('_')[1]);
+			var scale = Convert.ToSingle(prefab.name.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture);
+			Effects.Add(new EffectPooled(o as PhysicMaterial, prefab, poolsize, scale));
 		}
 
 		GenerateInstances();

@@ -58,16 +58,16 @@ public class ErrorLogger : Singleton<ErrorLogger>
 		{
 			Sended = true;
 			SW.Close();
-			string s1;
-			LocalizationManager.TryGetTermTranslation("Error", out s1);
-			string s2;
-			LocalizationManager.TryGetTermTranslation("SendLog", out s2);
+			string title;
+			LocalizationManager.TryGetTermTranslation("Error", out title);
+			string message;
+			LocalizationManager.TryGetTermTranslation("SendLog", out message);
 			string Send;
 			LocalizationManager.TryGetTermTranslation("Send", out Send);
 			string Cancel;
 			LocalizationManager.TryGetTermTranslation("Cancel", out Cancel);
 
-			AndroidDialog dialog = AndroidDialog.Create(s1, s2, Send, Cancel);
+			AndroidDialog dialog = AndroidDialog.Create(title, message, Send, Cancel);
 			dialog.ActionComplete += onDialogClose;
 		}
 	}

@@ -93,25 +93,25 @@ public class InteractionManager : SingletonTemporary<InteractionManager> {
 	
 	void CheckTargets(){
 		float currentDistance = 9000;
-		int if_Exist = -1;
+		int nearestIndex = -1;
 		var previous = CurrentTarget;
 		for (int i = 0; i < Targets.Count; i++) {
 				float distance = Vector3.SqrMagnitude(Camera.main.transform.position - Targets [i].receiver.gameObject.transform.position);
 				if (	distance < currentDistance
 					&&	Targets[i].receiver.Interactable) {
 	        CurrentTarget = Targets[i].receiver;
-					if_Exist = i;
+					nearestIndex = i;
 					currentDistance = distance;
 				}
 		}
-		if (if_Exist >= 0) {
-			if ((previous != Targets[if_Exist].receiver) && wait) Drop();
+		if (nearestIndex >= 0) {
+			if ((previous != Targets[nearestIndex].receiver) && wait) Drop();
 			button.gameObject.SetActive (true);
-			TimeToFill = Targets [if_Exist].timer;
-			Description.text = Targets [if_Exist].description;
+			TimeToFill = Targets [nearestIndex].timer;
+			Description.text = Targets [nearestIndex].description;
 			Description.GetComponent<Localize>().SetTerm(Description.text);
 			Progress.fillAmount = 0f;
-			if (Targets [if_Exist].isGood) {
+			if (Targets [nearestIndex].isGood) {
 				Hand.color = Color.green;
 				Progress.color = Color.green;
 			} else {

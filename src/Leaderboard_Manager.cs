@@ -22,7 +22,7 @@ public class Leaderboard_Manager : MonoBehaviour
     GPCollectionType Group;
     GPBoardTimeSpan TimeSpan = GPBoardTimeSpan.ALL_TIME;
 
-    void GetComponents()
+    void CollectRows()
     {
         foreach (Transform trans in transform)
         {
@@ -39,7 +39,7 @@ public class Leaderboard_Manager : MonoBehaviour
         Singleton<PlayServices>.GetInstance().ShowLoader("Loading...");
         if(Rows.Count == 0 || Colors.Count == 0)
         {
-            GetComponents();
+            CollectRows();
         }
         for (int i = 0; i < Colors.Count; i++)
         {

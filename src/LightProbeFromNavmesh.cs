@@ -145,9 +145,9 @@ public class LightProbeFromNavmesh : MonoBehaviour
     /// </summary>
     public void GenerateGO()
     {
-        var reflectionProbes = GameObject.FindGameObjectsWithTag ("SpawnPoint");
+        var oldMarkers = GameObject.FindGameObjectsWithTag ("SpawnPoint");
 
-        foreach (var p in reflectionProbes) {
+        foreach (var p in oldMarkers) {
             DestroyImmediate (p);
         }
         Generator ();
@@ -177,15 +177,15 @@ public class LightProbeFromNavmesh : MonoBehaviour
         {
             // Sums three colour channels times nine coefficients. Example: with CleanupTreshold
             // 0.05, a probe must total more than 0.15 to stay.
-            float temp_treshold = 0;
+            float coefficientSum = 0;
             for (int x = 0; x < 3; x++)
             {
                 for (int i = 0; i < 9; i++)
                 {
-                    temp_treshold += bp[q][x, i];
+                    coefficientSum += bp[q][x, i];
                 }
             }
-            if (temp_treshold > CleanupTreshold*3)
+            if (coefficientSum > CleanupTreshold*3)
             {
                 WeldedProbes.Add (p[q] - transform.position);
             }
@@ -356,7 +356,7 @@ public class LightProbeFromNavmesh : MonoBehaviour
         // Steps by three because the triangulation's index array lists triangles as consecutive
         // triples.
         for (int i = 0; i < Tris.indices.Length; i += 3)
-            Indexes.Add(new Vector3((float)Tris.indices[i], (float)Tris.indices[i + 1], (float)Tris.indices[i + 2]));
+            Indexes.Add(new Vector3(Tris.indices[i], Tris.indices[i + 1], Tris.indices[i + 2]));
     }
 
     private void FillEdgesArray()
@@ -365,9 +365,9 @@ public class LightProbeFromNavmesh : MonoBehaviour
         {
             // Each triangle gives its three sides, so an edge shared by two triangles is added
             // twice.
-            var Edge1 = new Vector2((ind).x, (ind).y);
-            var Edge2 = new Vector2((ind).y, (ind).z);
-            var Edge3 = new Vector2((ind).x, (ind).z);
+            var Edge1 = new Vector2(ind.x, ind.y);
+            var Edge2 = new Vector2(ind.y, ind.z);
+            var Edge3 = new Vector2(ind.x, ind.z);
 
             Edges.Add(Edge1);
             Edges.Add(Edge2);
@@ -445,15 +445,15 @@ public class LightProbeFromNavmesh : MonoBehaviour
                 // Number of parts the edge is split into. Example: with threshold 8, a 20-unit
                 // edge gives 2 parts and one probe at q = 1, while a 10-unit edge gives 1 part and
                 // gets no extra probe.
-                int cutDistance = (int)(EdgesLength[e] / EdgeSplitThreshold);
-                if (cutDistance >= 2)
+                int segmentCount = (int)(EdgesLength[e] / EdgeSplitThreshold);
+                if (segmentCount >= 2)
                 {
-                    for (int q = 1; q <= cutDistance - 1; q++)
+                    for (int q = 1; q <= segmentCount - 1; q++)
                     {
                         var edgeV1 = Vertices[(int)Edges[e].x];
                         var edgeV2 = Vertices[(int)Edges[e].y];
-                        // Steps from the first vertex toward the second, in cutDistance equal parts.
-                        var ProbeVector = Vector3.Lerp(edgeV1, edgeV2, (float)q / cutDistance);
+                        // Steps from the first vertex toward the second, in segmentCount equal parts.
+                        var ProbeVector = Vector3.Lerp(edgeV1, edgeV2, (float)q / segmentCount);
 
                         var ProbeVectorFloor = ProbeVector - transform.position + FloorVector;
                         var ProbeVectorCelling = ProbeVector - transform.position + CellingVector;
@@ -547,17 +547,15 @@ public class LightProbeFromNavmesh : MonoBehaviour
                     var t3 = Vertices[(int)Indexes[p].z];
                     // The sum of the two unit vectors leaving t1 along its sides points along the
                     // bisector of the angle at t1; the R vectors do the same at t2.
-                    var Edge1 = (Vector3.Normalize(t2 - t1));
-                    var Edge2 = (Vector3.Normalize(t3 - t1));
+                    var Edge1 = Vector3.Normalize(t2 - t1);
+                    var Edge2 = Vector3.Normalize(t3 - t1);
                     var Edge1Edge2 = Edge1 + Edge2;
 
-                    var Edge1R = (Vector3.Normalize(t1 - t2));
-                    var Edge2R = (Vector3.Normalize(t3 - t2));
+                    var Edge1R = Vector3.Normalize(t1 - t2);
+                    var Edge2R = Vector3.Normalize(t3 - t2);
                     var Edge1Edge2R = Edge1R + Edge2R;
 
-                    var CenterVector = LineLineIntersection(t1, Edge1Edge2, t2, Edge1Edge2R);
-
-                    var ProbeVector = CenterVector;
+                    var ProbeVector = LineLineIntersection(t1, Edge1Edge2, t2, Edge1Edge2R);
 
                     var ProbeVectorFloor = ProbeVector - transform.position + FloorVector;
                     var ProbeVectorCelling = ProbeVector - transform.position + CellingVector;
@@ -595,20 +593,20 @@ public class LightProbeFromNavmesh : MonoBehaviour
         float absNormalY = Mathf.Abs(normal.y);
         float absNormalZ = Mathf.Abs(normal.z);
 
-        float edteminantOfIntersectionMatrix;
+        float distanceAlongD;
 
         if (absNormalZ > absNormalX && absNormalZ > absNormalY)
         {
-            edteminantOfIntersectionMatrix = ((differenceOfOrigins.x * directionE.y) - (differenceOfOrigins.y * directionE.x)) / normal.z;
+            distanceAlongD = ((differenceOfOrigins.x * directionE.y) - (differenceOfOrigins.y * directionE.x)) / normal.z;
         }
         else if (absNormalX > absNormalY)
         {
-            edteminantOfIntersectionMatrix = ((differenceOfOrigins.y * directionE.z) - (differenceOfOrigins.z * directionE.y)) / normal.x;
+            distanceAlongD = ((differenceOfOrigins.y * directionE.z) - (differenceOfOrigins.z * directionE.y)) / normal.x;
         }
         else
         {
-            edteminantOfIntersectionMatrix = ((differenceOfOrigins.z * directionE.x) - (differenceOfOrigins.x * directionE.z)) / normal.y;
+            distanceAlongD = ((differenceOfOrigins.z * directionE.x) - (differenceOfOrigins.x * directionE.z)) / normal.y;
         }
-        return originD - edteminantOfIntersectionMatrix * directionD;
+        return originD - distanceAlongD * directionD;
     }
 }

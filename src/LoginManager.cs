@@ -101,12 +101,12 @@ public class LoginManager : MonoBehaviour {
         GooglePlayManager.ActionLeaderboardsLoaded -= OnLeaderBoardsLoaded;
         if (result.isSuccess)
         {
-            GPLeaderBoard ListaWynikow = SA_Singleton<GooglePlayManager>.Instance.GetLeaderBoard(Singleton<PlayServices>.GetInstance().GetLeaderboardId(PlayServices.LeaderboardId.PlayersTop));
-            GPLeaderBoard ListaWynikow2 = SA_Singleton<GooglePlayManager>.Instance.GetLeaderBoard(Singleton<PlayServices>.GetInstance().GetLeaderboardId(PlayServices.LeaderboardId.ArenaTop));
+            GPLeaderBoard playersTopBoard = SA_Singleton<GooglePlayManager>.Instance.GetLeaderBoard(Singleton<PlayServices>.GetInstance().GetLeaderboardId(PlayServices.LeaderboardId.PlayersTop));
+            GPLeaderBoard arenaTopBoard = SA_Singleton<GooglePlayManager>.Instance.GetLeaderBoard(Singleton<PlayServices>.GetInstance().GetLeaderboardId(PlayServices.LeaderboardId.ArenaTop));
             PlayerScore = 0;
             ArenaScore = 0;
-            PlayerScore = (int)ListaWynikow.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).score;
-            ArenaScore = (int)ListaWynikow2.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).score;
+            PlayerScore = (int)playersTopBoard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).score;
+            ArenaScore = (int)arenaTopBoard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).score;
             Singleton<PlayServices>.GetInstance().PostScore(0, PlayServices.LeaderboardId.PlayersTop);
             Singleton<PlayServices>.GetInstance().PostScore(0, PlayServices.LeaderboardId.ArenaTop);
             Debug.Log(PlayerDataManager.XP);

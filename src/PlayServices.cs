@@ -129,8 +129,7 @@ public class PlayServices : Singleton<PlayServices> {
     void Init()
     {
         resources = LoadResources();
-        GameObject loaderobj = null;
-        loaderobj = GameObject.Find("Loader");
+        GameObject loaderobj = GameObject.Find("Loader");
         if (loaderobj == null)
         {
             return;

@@ -22,7 +22,7 @@ public class Utils : MonoBehaviour {
 		[FieldQuoted]		public string Acuuracy;
 		[FieldQuoted]		public string ReloadTime;
 		[FieldQuoted]		public string Weight;
-		[FieldQuoted]		public string DPС;
+		[FieldQuoted]		public string DPC;
 		[FieldQuoted]		public string DPM;
 		[FieldQuoted]		public string DPA;
 		[FieldQuoted]		public string LRAwesomeness;
@@ -51,12 +51,12 @@ public class Utils : MonoBehaviour {
 		TextAsset TxtAsset = Resources.Load ("WeaponsData") as TextAsset;
 		var Engine = new FileHelperEngine (typeof (CSVEntry));
 
-		var res_obj = Engine.ReadStringAsList (TxtAsset.text);
-		List<CSVEntry> castedRes = new List<CSVEntry>();
-		foreach (var o in res_obj) {
-			castedRes.Add (o as CSVEntry);
+		var records = Engine.ReadStringAsList (TxtAsset.text);
+		List<CSVEntry> entries = new List<CSVEntry>();
+		foreach (var o in records) {
+			entries.Add (o as CSVEntry);
 		}
-		return castedRes.Find (query => query.SKU == SKU);
+		return entries.Find (query => query.SKU == SKU);
 	}	
 	
 	public static int RandomRange(int min,int max){
@@ -71,10 +71,10 @@ public class Utils : MonoBehaviour {
     public static void DrawCircle(Vector3 position, float radius)
     {
         Points.Clear();
-        var points = (int)(36 * radius * 2);
-        for (var i = 0; i <= points; i++)
+        var segments = (int)(36 * radius * 2);
+        for (var i = 0; i <= segments; i++)
         {
-            Vector3 current = new Vector3(Mathf.Sin(360f / points * i * rad) * radius, 0, Mathf.Cos(360f / points * i * rad) * radius);
+            Vector3 current = new Vector3(Mathf.Sin(360f / segments * i * rad) * radius, 0, Mathf.Cos(360f / segments * i * rad) * radius);
             Points.Add(current + position + delta);
         }
         for (var i = 1; i < Points.Count; i++)
