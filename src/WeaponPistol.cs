@@ -62,7 +62,7 @@ public class WeaponPistol : Weapon{
 	}
 	
 	public void ReloadDone(){
-		// When CollectableClipID is zero the clip is refilled to ClipSize without taking anything
+		// When CollectableClipID is None the clip is refilled to ClipSize without taking anything
 		// from Ammo.
 		if(CollectableClipID==AmmoType.None){
 			LoadAmmoIntoClip(ClipSize, 0);
